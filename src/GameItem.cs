@@ -1,0 +1,9 @@
+public enum GameItem {
+	None,
+	Magnet,
+	Multiplier,
+	JetPack,
+	MagicShoe,
+	SurfBoard,
+	Swing,
+}

@@ -1,0 +1,7 @@
+public enum GameState {
+	Begin,
+	Run,
+	Pause,
+	GameOver,
+	GameWin,
+}

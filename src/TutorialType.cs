@@ -1,0 +1,10 @@
+public enum TutorialType {
+	SwipeLeft,
+	SwipeRight,
+	SwipeUp,
+	SwipeDown,
+	Tap,
+	TextInfo,
+	End,
+	Finished,
+}
