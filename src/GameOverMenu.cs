@@ -253,6 +253,9 @@ public class GameOverMenu: MonoBehaviour{
 		}else if(giftType == GiftType.Coin){
 			title.text = "You've just got extras 500 coins!";
 			action.text = "Tap to continue...";
+
+			PlayerPrefs.SetInt("TOTAL_COIN",PlayerPrefs.GetInt("TOTAL_COIN",0) + 500);
+			PlayerPrefs.Save ();
 		}else if(giftType == GiftType.Piece){
 			title.text = "Collect numbers to unlock new character.";
 			action.text = "Tap to open one number.";
@@ -412,6 +415,7 @@ public class GameOverMenu: MonoBehaviour{
 					}
 				}else{
 					HideOpenedGiftBox ();
+					giftType = GiftType.None;
 					ShowScores ();
 				}
 			} else if (step == MenuStep.NewDistance && countDistance >= toreachBestScore) {

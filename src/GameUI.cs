@@ -55,6 +55,8 @@ public class GameUI : MonoBehaviour
     {
 
         _Instance = this;
+        coinCount = 0;
+        distance = 0;
         ItemsPanel = transform.FindChild("ItemsPanel").gameObject;
         startPanel = transform.FindChild("StartPanel").gameObject;
 		ItemsPanel.SetActive (false);
