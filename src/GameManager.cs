@@ -327,15 +327,15 @@ public class GameManager : MonoBehaviour {
 					List<GameObject> lsStartBlock = new List<GameObject>();
 					lsStartBlock.Add(world.StartWorld);
 					// The curve is applied directly only when CurveTarget's magnitude is below 1.
-					if(currentPlayerWorldIndex >= 0)
+					if(worldIndex >= 0)
 					{
-						if(Worlds[currentPlayerWorldIndex].CurveTarget.magnitude < 1)
+						if(Worlds[worldIndex].CurveTarget.magnitude < 1)
 						{
-							GetComponent<curverSetter>().SetTarget(Worlds[currentPlayerWorldIndex].CurveTarget);
+							GetComponent<curverSetter>().SetTarget(Worlds[worldIndex].CurveTarget);
 						}
 						else
 						{
-							GetComponent<curverSetter>().SetInitTargetIfCanChange(Worlds[currentPlayerWorldIndex].CurveTarget);
+							GetComponent<curverSetter>().SetInitTargetIfCanChange(Worlds[worldIndex].CurveTarget);
 						}
 					}
 					Generate(lsStartBlock,world,0,false);

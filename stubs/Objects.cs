@@ -26,6 +26,12 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return !Gone(o); }
 
+        /// <summary>The live components of that type on active scene objects.</summary>
+        public static T[] FindObjectsOfType<T>()
+        {
+            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+        }
+
         public static void Destroy(Object o, float t = 0) { if (!Gone(o)) Engine.destroys.Add(new KeyValuePair<Object, double>(o, Engine.Now + t)); }
 
         public static Object Instantiate(Object original) { return Instantiate<Object>(original); }
@@ -156,8 +162,8 @@ namespace UnityEngine
         {
             if (destroyed) return;
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
-            foreach (Component c in components.ToArray()) c.DestroyNow();
             if (transform.parentT != null) transform.parentT.children.Remove(transform);
+            foreach (Component c in components) c.destroyed = true;
             Engine.objects.Remove(this);
             base.DestroyNow();
         }

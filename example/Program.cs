@@ -1,0 +1,98 @@
+// The start: loads a scene, then steps the engine's frames from commands read one a line.
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+public static class Host
+{
+    static bool registered;
+    static readonly Vector3 Center = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0);
+
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "Endless");
+        string line;
+        while ((line = Console.ReadLine()) != null) Console.Write(Run(line));
+    }
+
+    public static void Start(string scene)
+    {
+        if (!registered) Scenes.Register();
+        registered = true;
+        Engine.Load(scene);
+    }
+
+    /// <summary>Runs one command and returns what it prints.</summary>
+    public static string Run(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string arg = words.Length > 1 ? words[1] : "";
+        switch (words.Length > 0 ? words[0] : "")
+        {
+            case "frames":
+                for (int i = int.Parse(arg); i > 0; i--) Engine.Step();
+                return "";
+            case "swipe":
+                Vector3 to = Center + 200 * new Vector3(arg == "left" ? -1 : arg == "right" ? 1 : 0, arg == "up" ? 1 : arg == "down" ? -1 : 0, 0);
+                Engine.Step(true, Center);
+                Engine.Step(true, to);
+                Engine.Step(false, to);
+                return "";
+            case "tap":
+                Engine.Step(true, Center);
+                Engine.Step(false, Center);
+                return "";
+            case "key":
+                Engine.Step(false, Center, (KeyCode)Enum.Parse(typeof(KeyCode), arg));
+                return "";
+            case "click":
+                string[] target = arg.Split('.');
+                MonoBehaviour b = Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(x => x.GetType().Name == target[0]);
+                if (b == null) return "no " + target[0] + " in the scene\n";
+                var parameters = b.GetType().GetMethod(target[1]).GetParameters();
+                Engine.Call(b, target[1], parameters.Select((p, i) => Convert.ChangeType(words[2 + i], p.ParameterType)).ToArray());
+                return "";
+            case "screen":
+                return View();
+            case "prefs":
+                return string.Concat(PlayerPrefs.Stored.Select(p => p.Key + " = " + p.Value + "\n"));
+            default:
+                return "commands: frames N, swipe left|right|up|down, tap, key NAME, click Type.Method [arg], screen, prefs\n";
+        }
+    }
+
+    /// <summary>What a player would see, and what the stand-ins kept.</summary>
+    public static string View()
+    {
+        var s = new StringBuilder();
+        s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", time " + Time.timeSinceLevelLoad.ToString("F2") + " s");
+        foreach (Text t in Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
+            s.AppendLine("text " + t.transform.parent.name + "/" + t.name + ": " + t.text);
+        foreach (Animation a in Object.FindObjectsOfType<Animation>().Where(a => a.clip != "")) s.AppendLine("panel " + a.name + ": " + a.clip);
+        ItemPanel items = Object.FindObjectsOfType<ItemPanel>().FirstOrDefault();
+        if (items != null && items.transform.FindChild("ItemIcon").GetComponent<Image>().sprite != null)
+            s.AppendLine("item: " + items.transform.FindChild("ItemIcon").GetComponent<Image>().sprite.name + ", bar " + items.transform.FindChild("Progress").localScale.x.ToString("F2"));
+        Tutorial tutorial = Object.FindObjectsOfType<Tutorial>().FirstOrDefault();
+        if (tutorial != null && tutorial.Panel.activeSelf)
+            s.AppendLine("tutorial: " + string.Join(" ", tutorial.Panel.GetComponentsInChildren<RectTransform>().Skip(1).Select(p => p.name)) + " \"" + tutorial.Title.text + "\"");
+        PlayerController player = PlayerController.Instance;
+        if (player)
+        {
+            Animator model = player.GetComponentsInChildren<Animator>().FirstOrDefault();
+            s.AppendLine("player: " + player.state + ", " + (model ? model.state + " " + model.trigger : "") + ", at " + player.transform.position + ", speed " + player.speed.ToString("F1"));
+            s.AppendLine("track: " + string.Join(", ", Object.FindObjectsOfType<BlockInfo>().Select(b => b.name.Replace("(Clone)", "") + " " + b.StartObject.transform.position)));
+        }
+        foreach (var g in Shader.Globals) s.AppendLine("shader " + g.Key + ": " + g.Value);
+        s.AppendLine("ads: " + AdsController.loaded + " loaded, " + AdsController.shown + " shown");
+        GooglePlayManager play = SA_Singleton<GooglePlayManager>.instance;
+        foreach (var board in play.scores) s.AppendLine("scores " + board.Key + ": " + string.Join(", ", board.Value));
+        s.AppendLine("achievements: " + string.Join(", ", play.achievements) + "; leaderboard shown: " + play.shownLeaderboard);
+        if (AndroidSocialGate.caption != null) s.AppendLine("share: " + AndroidSocialGate.caption + " / " + AndroidSocialGate.message + " / " + AndroidSocialGate.package);
+        if (Application.openedURL != null) s.AppendLine("url: " + Application.openedURL);
+        s.AppendLine("errors: " + Engine.Errors);
+        return s.ToString();
+    }
+}
