@@ -392,6 +392,7 @@ public class GameUI : MonoBehaviour
             ShowTopPanel();
             HideGameOver();
             total -= coin;
+            continueCount++;
             PlayerPrefs.SetInt("TOTAL_COIN", total);
             // Saved at once so the spent coins persist even if the app closes.
             PlayerPrefs.Save();
