@@ -135,7 +135,7 @@ public static class Scenes
         pc.laneWidth = 1.5f;
         pc.gravity = 0.5f;
         pc.jumpForce = 8;
-        pc.jumperForce = 12;
+        pc.jumperForce = 16;
         pc.jumpMagicForce = 12;
         pc.Players = Characters();
         pc.Chaser = Node("Chaser", player.transform, new Vector3(0, 0, -10), typeof(Animation));

@@ -11,10 +11,12 @@ public class curverSetter : MonoBehaviour {
 	Vector3 target;
 	bool isChanging = false;
 
+	/// <summary>
+	/// Sets the bend at once; a target being approached is still approached from there.
+	/// </summary>
 	public void SetCurve(Vector3 c)
 	{
-		curve = target = c;
-		isChanging = false;
+		curve = c;
 	}
 
 	public void SetTarget(Vector3 t)

@@ -1,0 +1,117 @@
+// One short test a job, run through the game's own scripts as the start joins them.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class JobTests
+{
+    static PlayerController Player { get { return PlayerController.Instance; } }
+
+    [Fact]
+    public void EndlessRunLaysTrackAheadClearsItBehindAndCountsDistance()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(600);
+        BlockInfo[] track = Object.FindObjectsOfType<BlockInfo>();
+        float z = Player.transform.position.z;
+        Assert.True(track.Max(b => b.StartObject.transform.position.z) > z + 20);
+        Assert.True(track.Min(b => b.StartObject.transform.position.z) > z - 40);
+        Assert.True(GameUI.distance > 50);
+        Assert.Contains("DistanceLabel: " + Mathf.RoundToInt(GameUI.distance), Play.View());
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void WorldsEndHandOnAndWrapWithTheirCurveAndPowerUps()
+    {
+        Play.Start("Endless", 3, "Straight");
+        foreach (World w in GameManager.Instance.Worlds) w.PowerUpDistance = 3;
+        var laid = new List<string>();
+        var seen = new HashSet<GameObject>();
+        var powerUps = new HashSet<GameObject>();
+        float bend = 0;
+        for (int i = 0; i < 1200; i++)
+        {
+            Play.Frames(1);
+            foreach (GameObject g in Play.Get<List<GameObject>>(GameManager.Instance, "list"))
+                if (seen.Add(g) && !g.name.StartsWith("Spacer")) laid.Add(g.name.Replace("(Clone)", ""));
+            foreach (RotateObject p in Object.FindObjectsOfType<RotateObject>().Where(p => p.transform.parent != null)) powerUps.Add(p.gameObject);
+            bend = Mathf.Max(bend, Shader.GetGlobalVector("_Curve").x);
+        }
+        string[] world = Enumerable.Repeat("Straight", 4).ToArray();
+        var expected = new[] { "Start World 0" }.Concat(world).Concat(new[] { "End World 0", "Start World 1" }).Concat(world).Concat(new[] { "End World 1", "Start World 0" });
+        Assert.Equal(expected, laid.Take(13));
+        Assert.InRange(bend, 1.1f, 2);
+        Assert.True(powerUps.Count >= laid.Count / 3 - 1);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void TutorialShowsItsPromptsInOrderThenHandsOnToTheWorlds()
+    {
+        Play.Start("Endless", 0);
+        var prompts = new List<string>();
+        for (int i = 0; i < 1300; i++)
+        {
+            Play.Frames(1);
+            if (Tutorial.Instance && Tutorial.Instance.Panel.activeSelf && !prompts.Contains(Tutorial.Instance.Title.text))
+                prompts.Add(Tutorial.Instance.Title.text);
+        }
+        Assert.Equal(new[] { "SwipeLeft", "SwipeRight", "SwipeUp", "SwipeDown", "Tap", "TextInfo" }, prompts);
+        Assert.Equal(1, PlayerPrefs.GetInt("SHOW_TUTORIAL"));
+        Assert.False(GameManager.Instance.isTutorial);
+        Assert.True(Tutorial.Instance == null);
+        Assert.Equal(0, Play.Get<int>(GameManager.Instance, "worldIndex"));
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void SwipesChangeLaneAndABlockedSideHurtsThreeTimesToDeath()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(30);
+        Play.Run("swipe left");
+        Play.Frames(20);
+        Assert.Equal(-1.5f, Player.transform.position.x, 2);
+        Play.Run("swipe right");
+        Play.Frames(20);
+        Assert.Equal(0, Player.transform.position.x, 2);
+        Transform rock = Object.FindObjectsOfType<BoxCollider>().Select(c => c.transform).Where(t => t.name == "Rock").OrderBy(t => t.position.z).First();
+        Assert.True(Play.Until(() => Player.transform.position.z > rock.position.z - 0.5f));
+        Play.Run("key RightArrow");
+        Assert.Equal("RightHit", Play.Model.trigger);
+        Assert.Equal(Player.startSpeed, Player.targetSpeed);
+        Assert.Equal(0, Player.transform.position.x, 2);
+        Play.Frames(1);
+        Play.Run("key RightArrow");
+        Play.Frames(1);
+        Play.Run("key RightArrow");
+        Assert.Equal(GameState.GameOver, Player.state);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void JumpDoubleJumpJumperPadAndRoll()
+    {
+        Play.Start("Endless", 3, "Jumper");
+        Play.Frames(30);
+        Play.Run("swipe up");
+        Assert.Equal("Jump", Play.Model.state);
+        Play.Frames(3);
+        Play.Run("swipe up");
+        float top = 0, doubleTop = 0, padTop = 0;
+        Assert.True(Play.Until(() => { top = Mathf.Max(top, Player.transform.position.y); return Play.Model.state == "doubleJump"; }, 100));
+        Play.Until(() => { doubleTop = Mathf.Max(doubleTop, Player.transform.position.y); return Player.transform.position.z > 14; });
+        Play.Until(() => { padTop = Mathf.Max(padTop, Player.transform.position.y); return Player.transform.position.z > 24; });
+        Assert.True(top > 2 && doubleTop > top + 1 && padTop > doubleTop + 1);
+        Play.Run("swipe down");
+        Assert.Equal(1, Player.GetComponent<CharacterController>().height);
+        Assert.Contains(Play.Model.state, new[] { "Roll", "Slide" });
+        Play.Frames(70);
+        Assert.Equal(2, Player.GetComponent<CharacterController>().height);
+        Assert.Equal("Run", Play.Model.state);
+        Assert.Equal(0, Engine.Errors);
+    }
+}
