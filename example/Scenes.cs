@@ -8,6 +8,9 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
+    // What lies on a piece spans its three lanes and no more, so that the way back beside a Return
+    // stays clear of the way there.
+    const float W = 3.8f;
     static readonly string[] Sounds = { "music", "coin", "jump", "roll", "swipe", "hey", "BabyCry", "die", "win", "enemydie", "JetPower", "success", "click" };
 
     public static void Register()
@@ -58,7 +61,7 @@ public static class Scenes
         var info = root.GetComponent<BlockInfo>();
         info.Direction = direction;
         info.UpDown = upDown;
-        info.StartObject = Box("Start", root.transform, Vector3.zero, new Vector3(6, 8, 1), "Start");
+        info.StartObject = Box("Start", root.transform, Vector3.zero, new Vector3(W, 8, 1), "Start");
         info.StartObject.GetComponent<BoxCollider>().center = new Vector3(0, 4, 0.5f);
         info.EndObject = Node("End", root.transform, end ?? new Vector3(0, 0, length));
         Box("Ground", root.transform, new Vector3(0, -0.5f, length / 2), new Vector3(6, 1, length), trigger: false);
@@ -77,7 +80,7 @@ public static class Scenes
     static GameObject Enemy(Transform block, float z, bool moving)
     {
         GameObject enemy = Node(moving ? "MovingEnemy" : "Enemy", block, new Vector3(0, 0, z), typeof(Enemy));
-        Box("Body", enemy.transform, new Vector3(0, 1, 0), new Vector3(6, 2, 1), "Enemy");
+        Box("Body", enemy.transform, new Vector3(0, 1, 0), new Vector3(W, 2, 1), "Enemy");
         if (moving)
         {
             enemy.AddComponent<MovingEnemy>();
@@ -181,7 +184,7 @@ public static class Scenes
             GameObject track = Block("Level" + level, 40);
             track.transform.position = new Vector3(0, 0, 5);
             Coins(track.transform, 1, 5, 8, 11);
-            Box("Destination", track.transform, new Vector3(0, 2, 30), new Vector3(6, 4, 1), "Destination");
+            Box("Destination", track.transform, new Vector3(0, 2, 30), new Vector3(W, 4, 1), "Destination");
             return;
         }
         gm.timeToGeneratePowerup = 3;
@@ -207,41 +210,42 @@ public static class Scenes
         foreach (int side in new[] { -1, 1 })
         {
             b = Block(side < 0 ? "Turn Left" : "Turn Right", 8, 90 * side, 0, new Vector3(6 * side, 0, 5));
-            Box("Turn", b.transform, new Vector3(0, 1, 5), new Vector3(6, 2, 2), "Turn");
+            Box("Turn", b.transform, new Vector3(0, 1, 5), new Vector3(W, 2, 2), "Turn");
             Box("Arm", b.transform, new Vector3(4 * side, -0.5f, 5), new Vector3(8, 1, 6), trigger: false);
-            Box("Wall", b.transform, new Vector3(0, 1.5f, 7.5f), new Vector3(6, 3, 1), "Obstacle");
+            Box("Wall", b.transform, new Vector3(0, 1.5f, 7.5f), new Vector3(W, 3, 1), "Obstacle");
             blocks.Add(b);
         }
         b = Block("Up", 10, 0, 1, new Vector3(0, 1, 10));
-        Box("Step", b.transform, new Vector3(0, 0, 7), new Vector3(6, 2, 6), trigger: false);
+        Box("Step", b.transform, new Vector3(0, 0, 7), new Vector3(W, 2, 6), trigger: false);
         blocks.Add(b);
         b = Block("Down", 4, 0, 2, new Vector3(0, -1, 10));
-        Box("Low", b.transform, new Vector3(0, -1.5f, 7), new Vector3(6, 1, 6), trigger: false);
+        Box("Low", b.transform, new Vector3(0, -1.5f, 7), new Vector3(W, 1, 6), trigger: false);
         blocks.Add(b);
         if (index == 0)
         {
             b = Block("Bar");
-            Box("Bar", b.transform, new Vector3(0, 1.85f, 6), new Vector3(6, 1.3f, 0.5f), "Obstacle");
+            Box("Bar", b.transform, new Vector3(0, 1.85f, 6), new Vector3(W, 1.3f, 0.5f), "Obstacle");
             blocks.Add(b);
             b = Block("Enemies");
             Enemy(b.transform, 6, false);
             blocks.Add(b);
             b = Block("Moving Enemies", 14);
-            Box("Trigger", b.transform, new Vector3(0, 1, 1), new Vector3(6, 8, 1), "MovingEnemy");
+            Box("Trigger", b.transform, new Vector3(0, 1, 1), new Vector3(W, 8, 1), "MovingEnemy");
             Enemy(b.transform, 12, true);
             blocks.Add(b);
             b = Block("Jumper");
-            Box("Pad", b.transform, new Vector3(0, 0.25f, 3), new Vector3(6, 0.5f, 1), "Jumper");
+            Box("Pad", b.transform, new Vector3(0, 0.25f, 3), new Vector3(W, 0.5f, 1), "Jumper");
             blocks.Add(b);
             b = Block("Swing", 24);
-            Box("Jumpable", b.transform, new Vector3(0, 1, 2), new Vector3(6, 2, 1), "Jumpable");
+            Box("Jumpable", b.transform, new Vector3(0, 1, 2), new Vector3(W, 2, 1), "Jumpable");
             GameObject swinger = Node("Swinger", b.transform, new Vector3(0, 5, 2), typeof(TriggerSwing));
             Node("Rope", swinger.transform, Vector3.zero);
             Coins(b.transform, 2.5f, 8, 12, 16);
-            Box("EndJumpable", b.transform, new Vector3(0, 5, 21), new Vector3(6, 10, 1), "EndJumpable");
+            Box("EndJumpable", b.transform, new Vector3(0, 5, 21), new Vector3(W, 10, 1), "EndJumpable");
             blocks.Add(b);
-            b = Block("Return", 10, 180, 0, new Vector3(0, 0, 6));
-            Box("Return", b.transform, new Vector3(0, 1, 6), new Vector3(6, 2, 1), "Return");
+            // The way back lies two lanes beside: a lane change after the Return reaches it.
+            b = Block("Return", 30, 180, 0, new Vector3(3, 0, 28));
+            Box("Return", b.transform, new Vector3(0, 1, 27), new Vector3(W, 2, 1), "Return");
             blocks.Add(b);
         }
         GameObject jet = Block("Jetpack");
@@ -275,7 +279,7 @@ public static class Scenes
         foreach (TutorialType type in Enum.GetValues(typeof(TutorialType)))
         {
             GameObject b = Block("Tutorial " + type);
-            var info = Box("Tutorial", b.transform, new Vector3(0, 1, 2), new Vector3(6, 4, 1), "Tutorial", true, typeof(TutorialInfo)).GetComponent<TutorialInfo>();
+            var info = Box("Tutorial", b.transform, new Vector3(0, 1, 2), new Vector3(W, 4, 1), "Tutorial", true, typeof(TutorialInfo)).GetComponent<TutorialInfo>();
             info.type = type;
             info.infoText = type.ToString();
             blocks.Add(Prefab(b));

@@ -114,4 +114,60 @@ public class JobTests
         Assert.Equal("Run", Play.Model.state);
         Assert.Equal(0, Engine.Errors);
     }
+
+    [Fact]
+    public void JunctionsTurnTheRunnerAndAReturnSendsItBack()
+    {
+        Play.Start("Endless", 3, "Turn Right", "Straight");
+        Play.Steer(800);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.True(Vector3.Distance(Vector3.right, Player.transform.forward) < 0.01f);
+        Play.Start("Endless", 3, "Return", "Jumper");
+        Assert.True(Play.Until(() => Player.transform.forward.z < -0.99f, 800));
+        float back = Player.transform.position.z;
+        Play.Run("swipe left");
+        Play.Frames(400);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.True(Player.transform.position.y > 0.9f && Player.transform.position.z < back - 30);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void TapAttackKillsAnEnemyForTenCoinsAndMovingEnemiesStartWhenReached()
+    {
+        Play.Start("Endless", 3, "Moving Enemies");
+        Play.Frames(30);
+        Enemy enemy = Object.FindObjectsOfType<Enemy>().OrderBy(e => e.transform.position.z).First(e => e.transform.position.z > 0);
+        Vector3 standing = enemy.transform.position;
+        Play.Until(() => Player.transform.position.z > standing.z - 14);
+        Assert.Equal(standing, enemy.transform.position);
+        Play.Frames(20);
+        Assert.True(enemy.transform.position.z < standing.z);
+        Play.Until(() => enemy.transform.position.z - Player.transform.position.z < 3);
+        Play.Run("tap");
+        Play.Frames(30);
+        Assert.Equal(10, GameUI.coinCount);
+        Assert.True(enemy.transform.position.y > 1);
+        Assert.False(enemy.GetComponent<MovingEnemy>().enabled);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.True(Play.Until(() => Player.state == GameState.GameOver, 300));
+        Assert.Equal("Dead", Play.Model.trigger);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void CoinsShowWhenNearAndArePickedUpCountedAndFlown()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(200);
+        CoinScript[] coins = Object.FindObjectsOfType<CoinScript>();
+        Assert.All(coins, c => Assert.Equal(Vector3.Distance(c.transform.position, Player.transform.position) <= 15, c.GetComponent<Renderer>().enabled));
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<CoinMoving>().Length > 0, 400));
+        Assert.Contains("CoinLabel: " + GameUI.coinCount, Play.View());
+        Assert.True(GameUI.coinCount > 0);
+        CoinMoving flying = Object.FindObjectsOfType<CoinMoving>()[0];
+        Play.Frames(25);
+        Assert.True(flying == null);
+        Assert.Equal(0, Engine.Errors);
+    }
 }
