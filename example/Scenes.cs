@@ -142,7 +142,7 @@ public static class Scenes
         pc.jumpMagicForce = 12;
         pc.Players = Characters();
         pc.Chaser = Node("Chaser", player.transform, new Vector3(0, 0, -10), typeof(Animation));
-        pc.TrackerCoin = Box("TrackerCoin", player.transform, Vector3.zero, Vector3.one, "Untagged", true, typeof(Rigidbody), typeof(DestroyTrigger));
+        pc.TrackerCoin = Box("TrackerCoin", player.transform, Vector3.zero, new Vector3(2, 1, 1), "Untagged", true, typeof(Rigidbody), typeof(DestroyTrigger));
         pc.Effects = new[] { "frameBall", "skillAttack2", "energyBlast" }.Select(n => Prefab(new GameObject(n))).ToArray();
         Node("Main Camera", player.transform, new Vector3(0, 3, -5), typeof(Camera)).tag = "MainCamera";
 

@@ -170,4 +170,107 @@ public class JobTests
         Assert.True(flying == null);
         Assert.Equal(0, Engine.Errors);
     }
+
+    static int Lasts(GameItem item)
+    {
+        int frames = 0;
+        Play.Until(() => { frames++; return Play.Item != item; }, 1500);
+        return frames;
+    }
+
+    /// <summary>A run in which the player picks up this power-up, and no other after it.</summary>
+    static void Pick(string powerUp, GameItem item)
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.PowerUp(powerUp);
+        Assert.True(Play.Until(() => Play.Item == item));
+        GameManager.Instance.timeToGeneratePowerup = 1000;
+    }
+
+    [Fact]
+    public void PowerUpsEndWithTheItemPanelAndStoredUpgradesLastLonger()
+    {
+        Play.Start("Endless", 3, "Straight");
+        PlayerPrefs.SetInt("MAGNET_TIME", 1);
+        Play.PowerUp("Magnet");
+        Assert.True(Play.Until(() => Play.Item == GameItem.Magnet));
+        GameManager.Instance.timeToGeneratePowerup = 1000;
+        Assert.True(Player.TrackerCoin.activeSelf);
+        Assert.Contains("item: magnet", Play.View());
+        Assert.InRange(Lasts(GameItem.Magnet), 1120, 1130);
+        Assert.Equal(0, PlayerPrefs.GetInt("MAGNET_TIME"));
+        Assert.False(Player.TrackerCoin.activeSelf);
+        Pick("Multiplier", GameItem.Multiplier);
+        Assert.InRange(Lasts(GameItem.Multiplier), 745, 755);
+        Pick("MagicShoe", GameItem.MagicShoe);
+        Play.Run("swipe up");
+        float top = 0;
+        Play.Until(() => { top = Mathf.Max(top, Player.transform.position.y); return Player.transform.position.y < 1.01f; }, 100);
+        Assert.True(top > 3.5f);
+        Pick("SkateBoard", GameItem.SurfBoard);
+        Assert.Equal("Skate", Play.Model.state);
+        Assert.InRange(Lasts(GameItem.SurfBoard), 1120, 1130);
+        Assert.Equal("Run", Play.Model.state);
+        Play.Start("Endless", 3, "Straight");
+        Play.PowerUp("Box");
+        Assert.True(Play.Until(() => Play.Gift != 0));
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void JetpackLaysItsOwnTrackAndFliesOverIt()
+    {
+        Pick("JetPack", GameItem.JetPack);
+        Play.Frames(60);
+        Assert.Equal(5, Player.transform.position.y, 1);
+        Assert.Equal("jetPackFly", Play.Model.state);
+        Assert.All(Play.Track(), n => Assert.Equal("Jetpack", n));
+        int coins = GameUI.coinCount;
+        Play.Frames(300);
+        Assert.True(GameUI.coinCount > coins + 5);
+        Assert.InRange(Lasts(GameItem.JetPack), 300, 420);
+        Play.Frames(200);
+        Assert.Contains("Straight", Play.Track());
+        Assert.Equal(1, Player.transform.position.y, 1);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void AJumpOnAJumpableSwingsCollectsWhatItPassesAndEndJumpableEndsIt()
+    {
+        Play.Start("Endless", 3, "Swing");
+        Assert.True(Play.Until(() => Play.Get<bool>(Player, "isJumpable")));
+        Play.Run("swipe up");
+        Assert.Equal(GameItem.Swing, Play.Item);
+        Play.Frames(30);
+        Assert.Equal(5, Player.transform.position.y, 1);
+        Assert.Equal("Swing", Play.Model.state);
+        Assert.True(Play.Until(() => Play.Item == GameItem.None, 300));
+        Assert.Equal(3, GameUI.coinCount);
+        Assert.Equal("Run", Play.Model.state);
+        Play.Frames(100);
+        Assert.Equal(1, Player.transform.position.y, 1);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void AnObstacleKillsAndASkateboardIsALifeThatLaysTheWorldAgain()
+    {
+        Play.Start("Endless", 3, "Bar");
+        PlayerPrefs.SetInt("SURBOARD_COUNT", 1);
+        Play.Frames(5);
+        Play.Run("click GameUI.OnSkateBoardButton");
+        Assert.Equal("Skate", Play.Model.state);
+        List<GameObject> laid = null;
+        Assert.True(Play.Until(() => { laid = Play.Get<List<GameObject>>(GameManager.Instance, "list").ToList(); Play.Frames(1); return !Play.Get<bool>(Player, "isSkateBoard"); }));
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.All(laid, g => Assert.True(g == null));
+        Assert.True(Play.Track().Count >= 6);
+        Assert.True(Play.Until(() => Player.state == GameState.GameOver));
+        Assert.Equal("Dead", Play.Model.trigger);
+        Assert.Contains("panel LosePanel: ShowPanel", Play.View());
+        Assert.Equal(0, Engine.Errors);
+    }
 }

@@ -16,7 +16,7 @@ static class Play
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("SHOW_TUTORIAL", tutorials);
         UnityEngine.Random.InitState(7);
-        typeof(GameOverMenu).GetField("giftType", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+        Gift = 0;
         GooglePlayConnection.state = GPConnectionState.STATE_DISCONNECTED;
         Engine.Errors = 0;
         Host.Start(scene);
@@ -24,6 +24,14 @@ static class Play
             foreach (World w in GameManager.Instance.Worlds)
                 w.Obstacles = blocks.Select(n => GameManager.Instance.Worlds[0].Obstacles.First(b => b.name == n)).ToArray();
     }
+
+    /// <summary>GameOverMenu's gift: 0 none, 1 coins, 2 a skateboard, 3 a piece.</summary>
+    public static int Gift
+    {
+        get { return (int)GiftField.GetValue(null); }
+        set { GiftField.SetValue(null, Enum.ToObject(GiftField.FieldType, value)); }
+    }
+    static FieldInfo GiftField { get { return typeof(GameOverMenu).GetField("giftType", BindingFlags.Static | BindingFlags.NonPublic); } }
 
     public static string Run(string command) { return Host.Run(command); }
     public static void Frames(int n) { Host.Run("frames " + n); }
