@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class JobTests
@@ -271,6 +272,230 @@ public class JobTests
         Assert.True(Play.Until(() => Player.state == GameState.GameOver));
         Assert.Equal("Dead", Play.Model.trigger);
         Assert.Contains("panel LosePanel: ShowPanel", Play.View());
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+    [Fact]
+    public void LosePanelCountsDownToTheMenuWithTheCoinsBankedOrContinuesFor500Coins()
+    {
+        Play.Start("Endless", 3, "Bar");
+        PlayerPrefs.SetInt("TOTAL_COIN", 600);
+        Assert.True(Play.Until(() => Player.state == GameState.GameOver));
+        Assert.Contains("panel LosePanel: ShowPanel", Play.View());
+        Assert.Equal("500 coins", GameUI.Instance.CoinToContinue.text);
+        Play.Frames(125);
+        Assert.Equal(0.4f, GameUI.Instance.Clock.fillAmount, 1);
+        Play.Run("click GameUI.ContinueButton");
+        Assert.Equal(100, PlayerPrefs.GetInt("TOTAL_COIN"));
+        Play.Frames(30);
+        Assert.Equal(GameState.Begin, Player.state);
+        Play.Run("tap");
+        Assert.Equal(GameState.Run, Player.state);
+        GameUI.coinCount = 7;
+        Assert.True(Play.Until(() => Player.state == GameState.GameOver));
+        Play.Frames(270);
+        Assert.Equal("Endless", Scene);
+        Play.Frames(10);
+        Assert.Equal("GameMenu", Scene);
+        Assert.Equal(107, PlayerPrefs.GetInt("TOTAL_COIN"));
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void PauseResumeRestartAndQuitWithTheInterstitial()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(60);
+        Play.Run("click GameUI.PauseButton");
+        Assert.Equal(GameState.Pause, Player.state);
+        Vector3 at = Player.transform.position;
+        Play.Frames(50);
+        Assert.Equal(at, Player.transform.position);
+        Assert.Contains("panel PausePanel: ShowPanel", Play.View());
+        Play.Run("click GameUI.ResumeButton");
+        Play.Frames(10);
+        Assert.True(Player.transform.position.z > at.z);
+        Assert.Contains("panel PausePanel: HidePanel", Play.View());
+        int shown = AdsController.shown;
+        Play.Run("click GameUI.ResetButton");
+        Play.Frames(2);
+        Assert.Equal("Endless", Scene);
+        Assert.True(GameUI.distance < 1);
+        Play.Run("click GameUI.QuitButton");
+        Play.Frames(1);
+        Assert.Equal("MainMenu", Scene);
+        Assert.Equal(shown + 2, AdsController.shown);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void StoredSkateboardsShowTheButtonThatUsesOne()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(2);
+        Assert.False(GameUI.Instance.SkateBoardButton.activeSelf);
+        Play.Run("key F9");
+        Play.Run("click GameUI.ResetButton");
+        Play.Frames(2);
+        Assert.True(GameUI.Instance.SkateBoardButton.activeSelf);
+        Play.Run("click GameUI.OnSkateBoardButton");
+        Assert.Equal(9, PlayerPrefs.GetInt("SURBOARD_COUNT"));
+        Assert.False(GameUI.Instance.SkateBoardButton.activeSelf);
+        Assert.Equal("Skate", Play.Model.state);
+        Assert.True(Player.GetComponentsInChildren<PlayerInfo>()[0].SkateBoard.activeSelf);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void LevelsOpenInOrderAndTheDestinationWinsTheNext()
+    {
+        Play.Start("MainMenu");
+        Play.Frames(1);
+        Image[] buttons = Object.FindObjectsOfType<Image>();
+        Assert.Equal(new[] { true, false, false }, buttons.Select(b => b.color.g == 1).ToArray());
+        Play.Run("click LevelSelector.SelectLevel 2");
+        Play.Frames(1);
+        Assert.Equal("MainMenu", Scene);
+        Play.Run("click LevelSelector.SelectLevel 1");
+        Play.Frames(2);
+        Assert.Equal("Level1", Scene);
+        Assert.Contains("LosePanel/SubTitle: LEVEL 1", Play.View());
+        Assert.False(GameUI.Instance.DistanceLabel.gameObject.activeInHierarchy);
+        Assert.True(Play.Until(() => Player.state == GameState.GameWin));
+        Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
+        Assert.Contains("panel WinPanel: ShowPanel", Play.View());
+        Play.Run("click GameUI.NextLevel");
+        Play.Frames(1);
+        Assert.Equal("Level2", Scene);
+        Play.Run("click GameUI.QuitButton");
+        Play.Frames(2);
+        Assert.True(Object.FindObjectsOfType<Image>()[1].color.g == 1);
+        Play.Run("click LevelSelector.SelectLevel 2");
+        Play.Frames(1);
+        Assert.Equal("Level2", Scene);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    static string Title { get { return Object.FindObjectsOfType<GameOverMenu>()[0].title.text; } }
+
+    [Fact]
+    public void GameMenuCountsTheRecordOpensTheGiftAndShowsAndSubmitsTheScores()
+    {
+        Play.Start("Endless", 3, "Bar");
+        PlayerPrefs.SetFloat("BEST_DISTANCE", 10);
+        Play.PowerUp("Box");
+        GameManager.Instance.timeToGeneratePowerup = 1;
+        Assert.True(Play.Until(() => Scene == "GameMenu"));
+        int gift = Play.Gift, coins = PlayerPrefs.GetInt("TOTAL_COIN");
+        Play.Frames(1);
+        Assert.Equal("Congratulations! You just hit a new record.", Title);
+        Assert.Equal(Mathf.RoundToInt(GameUI.distance), Mathf.RoundToInt(PlayerPrefs.GetFloat("BEST_DISTANCE")));
+        Play.Frames(15);
+        Play.Run("tap");
+        Assert.Equal("You got a gift box!", Title);
+        Play.Run("tap");
+        Play.Frames(12);
+        Play.Run("tap");
+        if (gift == 3) Play.Run("tap");
+        Assert.Equal(new[] { 500, 0, 0 }[gift - 1], PlayerPrefs.GetInt("TOTAL_COIN") - coins);
+        Assert.Equal(gift == 2 ? 1 : 0, PlayerPrefs.GetInt("SURBOARD_COUNT"));
+        Assert.Equal(gift == 3 ? 1 : 0, PlayerPrefs.GetString("OPENED_PIECES").Length);
+        string view = Play.View();
+        Assert.Contains("ScorePanel/distanceText: " + Mathf.RoundToInt(GameUI.distance), view);
+        Assert.Contains("ScorePanel/totalCoinText: " + PlayerPrefs.GetInt("TOTAL_COIN"), view);
+        Assert.Equal((long)GameUI.distance, SA_Singleton<GooglePlayManager>.instance.scores["YOUR_LEADERBOARD_ID"].Last());
+        Assert.Contains("achievements: YOUR_ACHIEVEMENT_ID_1;", view);
+        Play.Run("click GameOverMenu.OnButtonClick Leaderboard");
+        Play.Run("click GameOverMenu.OnButtonClick FbShare");
+        Play.Run("click GameOverMenu.OnButtonClick FbLike");
+        view = Play.View();
+        Assert.Contains("leaderboard shown: YOUR_LEADERBOARD_ID", view);
+        Assert.Contains("share: Temple Princess Run", view);
+        Assert.Contains("url: https://www.facebook.com/example-games-studio", view);
+        int shown = AdsController.shown;
+        Play.Run("click GameOverMenu.OnButtonClick PlayAgain");
+        Play.Frames(1);
+        Assert.Equal("Endless", Scene);
+        Host.Start("GameMenu");
+        Play.Run("click GameOverMenu.OnButtonClick Home");
+        Play.Frames(1);
+        Assert.Equal("MainMenu", Scene);
+        Assert.Equal(shown + 2, AdsController.shown);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void AudioPlaysMusicOneShotsAndALongEffectAtStoredVolumes()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Frames(2);
+        AudioSource[] sources = Object.FindObjectsOfType<AudioSource>();
+        Assert.True(sources[0].isPlaying && sources[0].loop);
+        Play.Run("click AudioController.SetMusicVolumn 0.3");
+        Play.Run("click AudioController.SetEffectVolumn 0.6");
+        Assert.Equal(0.3f, sources[0].volume);
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("MUSIC"));
+        Assert.Equal(0.6f, PlayerPrefs.GetFloat("SOUND_EFFECT"));
+        Play.Run("swipe left");
+        AudioSource swipe = sources.Single(a => a.isPlaying && a.clip.name == "swipe");
+        Assert.Equal(0.6f, swipe.volume);
+        Play.Frames(25);
+        Assert.False(swipe.isPlaying);
+        Play.Run("click AudioController.PlayLongEffect JetPower");
+        Play.Frames(100);
+        Assert.True(sources[4].isPlaying && sources[4].clip.name == "JetPower");
+        Play.Run("click AudioController.StopLongEffect");
+        Assert.False(sources[4].isPlaying);
+        Play.Run("click GameUI.ResetButton");
+        Play.Frames(2);
+        Assert.Equal(0.3f, Object.FindObjectsOfType<AudioSource>()[0].volume);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void TestKeysAddCoinsAndBoardsAndClearCoins()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Play.Run("key F10");
+        Play.Frames(1);
+        Play.Run("key F10");
+        Assert.Equal(1000, PlayerPrefs.GetInt("TOTAL_COIN"));
+        Play.Run("key F9");
+        Assert.Equal(10, PlayerPrefs.GetInt("SURBOARD_COUNT"));
+        Play.Run("key F5");
+        Assert.Equal(0, PlayerPrefs.GetInt("TOTAL_COIN"));
+        Assert.Contains("SURBOARD_COUNT = 10", Play.Run("prefs"));
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void SceneryTurnsScrollsFlashesAndExplosionsPushPieces()
+    {
+        Play.Start("Endless", 3, "Straight");
+        Light flash = Object.FindObjectsOfType<Light>()[0];
+        Play.Frames(5);
+        Assert.Equal(15, flash.range);
+        Play.Frames(30);
+        Assert.Equal(0, flash.range);
+        Assert.True(Object.FindObjectsOfType<ScrollingBG>()[0].GetComponent<Renderer>().material.mainTextureOffset.y > 0);
+        Transform box = Object.FindObjectsOfType<RotateObject>()[0].transform, coin = Object.FindObjectsOfType<Rotate>()[0].transform;
+        Quaternion boxTurn = box.rotation, coinTurn = coin.rotation;
+        Play.Frames(1);
+        Assert.NotEqual(boxTurn.y, box.rotation.y);
+        Assert.NotEqual(coinTurn.y, coin.rotation.y);
+        Transform piece = Object.FindObjectsOfType<BoxCollider>().First(c => c.CompareTag("CanDestroy")).transform;
+        Vector3 at = piece.position;
+        Play.Run("key Q");
+        Play.Frames(20);
+        Assert.True(piece.position.x > at.x + 1);
+        Assert.Empty(Object.FindObjectsOfType<PhysicalExplosion>());
+        ExplosionControl control = Object.FindObjectsOfType<ExplosionControl>()[0];
+        Play.Run("key W");
+        Assert.True(control.wall2.activeSelf && !control.wall1.activeSelf);
+        Play.Run("key E");
+        Assert.True(control.explosion2.activeSelf);
         Assert.Equal(0, Engine.Errors);
     }
 }
