@@ -64,6 +64,11 @@ public static class Host
         }
     }
 
+    static float In(BlockInfo piece, PlayerController player)
+    {
+        return Vector3.Dot(player.transform.position - piece.StartObject.transform.position, player.transform.forward);
+    }
+
     /// <summary>What a player would see, and what the stand-ins kept.</summary>
     public static string View()
     {
@@ -83,7 +88,10 @@ public static class Host
         {
             Animator model = player.GetComponentsInChildren<Animator>().FirstOrDefault();
             s.AppendLine("player: " + player.state + ", " + (model ? model.state + " " + model.trigger : "") + ", at " + player.transform.position + ", speed " + player.speed.ToString("F1"));
-            s.AppendLine("track: " + string.Join(", ", Object.FindObjectsOfType<BlockInfo>().Select(b => b.name.Replace("(Clone)", "") + " " + b.StartObject.transform.position)));
+            BlockInfo[] track = Object.FindObjectsOfType<BlockInfo>();
+            s.AppendLine("track: " + string.Join(", ", track.Select(b => b.name.Replace("(Clone)", "") + " " + b.StartObject.transform.position)));
+            BlockInfo on = track.Where(b => In(b, player) >= 0).OrderBy(b => In(b, player)).FirstOrDefault();
+            if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + ", " + In(on, player).ToString("F1") + " in");
         }
         foreach (var g in Shader.Globals) s.AppendLine("shader " + g.Key + ": " + g.Value);
         s.AppendLine("ads: " + AdsController.loaded + " loaded, " + AdsController.shown + " shown");
