@@ -241,7 +241,7 @@ public static class Scenes
             GameObject swinger = Node("Swinger", b.transform, new Vector3(0, 5, 2), typeof(TriggerSwing));
             Node("Rope", swinger.transform, Vector3.zero);
             Coins(b.transform, 2.5f, 8, 12, 16);
-            Box("EndJumpable", b.transform, new Vector3(0, 5, 21), new Vector3(W, 10, 1), "EndJumpable");
+            Box("EndJumpable", b.transform, new Vector3(0, 7, 21), new Vector3(W, 6, 1), "EndJumpable");
             blocks.Add(b);
             // The way back lies two lanes beside: a lane change after the Return reaches it.
             b = Block("Return", 30, 180, 0, new Vector3(3, 0, 28));
