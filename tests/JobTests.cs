@@ -39,12 +39,12 @@ public class JobTests
             foreach (GameObject g in Play.Get<List<GameObject>>(GameManager.Instance, "list"))
                 if (seen.Add(g) && !g.name.StartsWith("Spacer")) laid.Add(g.name.Replace("(Clone)", ""));
             foreach (RotateObject p in Object.FindObjectsOfType<RotateObject>().Where(p => p.transform.parent != null)) powerUps.Add(p.gameObject);
-            bend = Mathf.Max(bend, Shader.GetGlobalVector("_Curve").x);
+            if (!laid.Contains("End World 1")) bend = Mathf.Max(bend, Shader.GetGlobalVector("_Curve").x);
         }
         string[] world = Enumerable.Repeat("Straight", 4).ToArray();
         var expected = new[] { "Start World 0" }.Concat(world).Concat(new[] { "End World 0", "Start World 1" }).Concat(world).Concat(new[] { "End World 1", "Start World 0" });
         Assert.Equal(expected, laid.Take(13));
-        Assert.InRange(bend, 1.1f, 2);
+        Assert.InRange(bend, 1.9f, 2);
         Assert.True(powerUps.Count >= laid.Count / 3 - 1);
         Assert.Equal(0, Engine.Errors);
     }

@@ -157,6 +157,8 @@ public class RuleTests
         Assert.Equal(500, PlayerPrefs.GetInt("TOTAL_COIN"));
         Play.Run("tap");
         Assert.Contains("ScorePanel/totalCoinText: 500", Play.View());
+        GameUI.coinCount = 12;
+        GameUI.distance = 300;
         Play.Run("click GameOverMenu.OnButtonClick PlayAgain");
         Play.Frames(2);
         Assert.True(GameUI.coinCount == 0 && GameUI.distance < 1);
