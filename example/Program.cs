@@ -91,9 +91,14 @@ public static class Host
             BlockInfo[] track = Object.FindObjectsOfType<BlockInfo>();
             s.AppendLine("track: " + string.Join(", ", track.Select(b => b.name.Replace("(Clone)", "") + " " + b.StartObject.transform.position)));
             BlockInfo on = track.Where(b => In(b, player) >= 0).OrderBy(b => In(b, player)).FirstOrDefault();
-            if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + ", " + In(on, player).ToString("F1") + " in");
+            if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + " " + on.StartObject.transform.position + ", " + In(on, player).ToString("F1") + " in");
+            foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) s.AppendLine("enemy " + e.name + " at " + e.transform.position);
         }
         foreach (var g in Shader.Globals) s.AppendLine("shader " + g.Key + ": " + g.Value);
+        s.AppendLine("audio: " + string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name + " " + a.volume.ToString("F1"))));
+        foreach (ScrollingBG bg in Object.FindObjectsOfType<ScrollingBG>())
+            s.AppendLine("scenery: background " + bg.GetComponent<Renderer>().material.mainTextureOffset + ", light " + Object.FindObjectsOfType<Light>()[0].range
+                + ", pieces " + string.Join(" ", Object.FindObjectsOfType<BoxCollider>().Where(c => c.CompareTag("CanDestroy")).Select(c => c.transform.position)));
         s.AppendLine("ads: " + AdsController.loaded + " loaded, " + AdsController.shown + " shown");
         GooglePlayManager play = SA_Singleton<GooglePlayManager>.instance;
         foreach (var board in play.scores) s.AppendLine("scores " + board.Key + ": " + string.Join(", ", board.Value));

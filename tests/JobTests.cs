@@ -412,7 +412,7 @@ public class JobTests
         Play.Run("click GameOverMenu.OnButtonClick FbLike");
         view = Play.View();
         Assert.Contains("leaderboard shown: YOUR_LEADERBOARD_ID", view);
-        Assert.Contains("share: Temple Princess Run", view);
+        Assert.Contains("share: " + AndroidSocialGate.caption + " / ", view);
         Assert.Contains("url: https://www.facebook.com/example-games-studio", view);
         int shown = AdsController.shown;
         Play.Run("click GameOverMenu.OnButtonClick PlayAgain");
