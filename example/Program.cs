@@ -90,7 +90,8 @@ public static class Host
             s.AppendLine("player: " + player.state + ", " + (model ? model.state + " " + model.trigger : "") + ", at " + player.transform.position + ", speed " + player.speed.ToString("F1"));
             BlockInfo[] track = Object.FindObjectsOfType<BlockInfo>();
             s.AppendLine("track: " + string.Join(", ", track.Select(b => b.name.Replace("(Clone)", "") + " " + b.StartObject.transform.position)));
-            BlockInfo on = track.Where(b => In(b, player) >= 0).OrderBy(b => In(b, player)).FirstOrDefault();
+            BlockInfo on = track.Where(b => In(b, player) >= 0 && Vector3.Dot(b.transform.forward, player.transform.forward) > 0.5f)
+                .OrderBy(b => In(b, player)).FirstOrDefault();
             if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + " " + on.StartObject.transform.position + ", " + In(on, player).ToString("F1") + " in");
             foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) s.AppendLine("enemy " + e.name + " at " + e.transform.position);
         }

@@ -205,7 +205,7 @@ public static class Scenes
         var blocks = new List<GameObject>();
         GameObject b = Block("Straight");
         Coins(b.transform, 1, 2, 4, 6);
-        Box("Rock", b.transform, new Vector3(1.5f, 0.5f, 8), Vector3.one, "Obstacle");
+        Box("Rock", b.transform, new Vector3(1.5f, 0.6f, 8), new Vector3(1, 1.2f, 1), "Obstacle");
         blocks.Add(b);
         foreach (int side in new[] { -1, 1 })
         {
@@ -245,7 +245,7 @@ public static class Scenes
             blocks.Add(b);
             // The way back lies two lanes beside: a lane change after the Return reaches it.
             b = Block("Return", 30, 180, 0, new Vector3(3, 0, 28));
-            Box("Return", b.transform, new Vector3(0, 1, 27), new Vector3(W, 2, 1), "Return");
+            Box("Return", b.transform, new Vector3(0, 4, 27), new Vector3(W, 8, 1), "Return");
             blocks.Add(b);
         }
         GameObject jet = Block("Jetpack");
