@@ -76,6 +76,8 @@ public static class Host
         s.AppendLine("scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + ", time " + Time.timeSinceLevelLoad.ToString("F2") + " s");
         foreach (Text t in Object.FindObjectsOfType<Text>().Where(t => t.text != ""))
             s.AppendLine("text " + t.transform.parent.name + "/" + t.name + ": " + t.text);
+        foreach (Image i in Object.FindObjectsOfType<Image>().Where(i => i.name != "ItemIcon"))
+            s.AppendLine("image " + i.name + ": " + i.color + ", fill " + i.fillAmount.ToString("F2"));
         foreach (Animation a in Object.FindObjectsOfType<Animation>().Where(a => a.clip != "")) s.AppendLine("panel " + a.name + ": " + a.clip);
         ItemPanel items = Object.FindObjectsOfType<ItemPanel>().FirstOrDefault();
         if (items != null && items.transform.FindChild("ItemIcon").GetComponent<Image>().sprite != null)

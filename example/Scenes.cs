@@ -282,6 +282,12 @@ public static class Scenes
             var info = Box("Tutorial", b.transform, new Vector3(0, 1, 2), new Vector3(W, 4, 1), "Tutorial", true, typeof(TutorialInfo)).GetComponent<TutorialInfo>();
             info.type = type;
             info.infoText = type.ToString();
+            // What the prompt teaches to pass.
+            if (type == TutorialType.SwipeLeft) Box("Rock", b.transform, new Vector3(0.75f, 0.6f, 6), new Vector3(2.8f, 1.2f, 1), "Obstacle");
+            if (type == TutorialType.SwipeRight) Box("Rock", b.transform, new Vector3(-1.5f, 0.6f, 6), new Vector3(1, 1.2f, 1), "Obstacle");
+            if (type == TutorialType.SwipeUp) Box("Rock", b.transform, new Vector3(0, 0.6f, 6), new Vector3(W, 1.2f, 1), "Obstacle");
+            if (type == TutorialType.SwipeDown) Box("Bar", b.transform, new Vector3(0, 1.85f, 6), new Vector3(W, 1.3f, 0.5f), "Obstacle");
+            if (type == TutorialType.Tap) Enemy(b.transform, 6, false);
             blocks.Add(Prefab(b));
         }
         return new World

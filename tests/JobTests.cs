@@ -54,11 +54,19 @@ public class JobTests
     {
         Play.Start("Endless", 0);
         var prompts = new List<string>();
+        var moves = new Dictionary<string, string> { { "SwipeLeft", "swipe left" }, { "SwipeRight", "swipe right" }, { "SwipeUp", "swipe up" }, { "SwipeDown", "swipe down" }, { "Tap", "tap" } };
         for (int i = 0; i < 1300; i++)
         {
             Play.Frames(1);
-            if (Tutorial.Instance && Tutorial.Instance.Panel.activeSelf && !prompts.Contains(Tutorial.Instance.Title.text))
-                prompts.Add(Tutorial.Instance.Title.text);
+            string prompt = Tutorial.Instance && Tutorial.Instance.Panel.activeSelf ? Tutorial.Instance.Title.text : "";
+            if (prompt != "" && !prompts.Contains(prompt)) prompts.Add(prompt);
+            float into = Player.transform.position.z - Object.FindObjectsOfType<BlockInfo>().Select(b => b.StartObject.transform.position.z)
+                .Where(z => z <= Player.transform.position.z).DefaultIfEmpty(0).Max();
+            if (moves.ContainsKey(prompt) && into >= (prompt == "SwipeUp" ? 3.8f : 3.2f))
+            {
+                Play.Run(moves[prompt]);
+                moves.Remove(prompt);
+            }
         }
         Assert.Equal(new[] { "SwipeLeft", "SwipeRight", "SwipeUp", "SwipeDown", "Tap", "TextInfo" }, prompts);
         Assert.Equal(1, PlayerPrefs.GetInt("SHOW_TUTORIAL"));

@@ -117,7 +117,7 @@ public class RuleTests
         Play.Start("Endless", 0);
         Play.Frames(100);
         GameUI.coinCount = 7;
-        Player.Dead();
+        Assert.True(Play.Until(() => Player.state == GameState.GameOver, 300));
         Play.Frames(1);
         Assert.Equal("GameMenu", Scene);
         Assert.Equal(7, PlayerPrefs.GetInt("TOTAL_COIN"));
