@@ -80,8 +80,9 @@ public static class Host
             s.AppendLine("image " + i.name + ": " + i.color + ", fill " + i.fillAmount.ToString("F2"));
         foreach (Animation a in Object.FindObjectsOfType<Animation>().Where(a => a.clip != "")) s.AppendLine("panel " + a.name + ": " + a.clip);
         ItemPanel items = Object.FindObjectsOfType<ItemPanel>().FirstOrDefault();
-        if (items != null && items.transform.FindChild("ItemIcon").GetComponent<Image>().sprite != null)
-            s.AppendLine("item: " + items.transform.FindChild("ItemIcon").GetComponent<Image>().sprite.name + ", bar " + items.transform.FindChild("Progress").localScale.x.ToString("F2"));
+        Image icon = items == null ? null : items.transform.FindChild("ItemIcon").GetComponent<Image>();
+        if (icon != null && icon.sprite != null)
+            s.AppendLine("item: " + icon.sprite.name + ", bar " + items.transform.FindChild("Progress").localScale.x.ToString("F2"));
         Tutorial tutorial = Object.FindObjectsOfType<Tutorial>().FirstOrDefault();
         if (tutorial != null && tutorial.Panel.activeSelf)
             s.AppendLine("tutorial: " + string.Join(" ", tutorial.Panel.GetComponentsInChildren<RectTransform>().Skip(1).Select(p => p.name)) + " \"" + tutorial.Title.text + "\"");

@@ -141,7 +141,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return (Engine.frame - Engine.loadFrame) * deltaTime; } }
     }
 
-    public enum KeyCode { None, Space, Escape, LeftArrow, RightArrow, UpArrow, DownArrow, Q, W, E, F5, F9, F10 }
+    public enum KeyCode { None, LeftArrow, RightArrow, UpArrow, DownArrow, Q, W, E, F5, F9, F10 }
 
     public static class Input
     {
@@ -158,7 +158,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode k) { return keys.Contains(k); }
         public static bool GetKeyDown(KeyCode k) { return keys.Contains(k) && !lastKeys.Contains(k); }
-        public static bool GetMouseButton(int button) { return mouse; }
         public static bool GetMouseButtonDown(int button) { return mouse && !lastMouse; }
         public static bool GetMouseButtonUp(int button) { return !mouse && lastMouse; }
     }

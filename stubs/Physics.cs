@@ -114,7 +114,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public float distance;
-        public Vector3 point;
     }
 
     public static class Physics
@@ -177,7 +176,7 @@ namespace UnityEngine
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (near <= far && near < hit.distance)
-                    hit = new RaycastHit { collider = c, distance = near, point = ray.origin + ray.direction * near };
+                    hit = new RaycastHit { collider = c, distance = near };
             }
             return hit.collider != null;
         }
