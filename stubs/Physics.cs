@@ -143,10 +143,12 @@ namespace UnityEngine
                 foreach (Collider b in live)
                     if (a != b && (a.isTrigger || b.isTrigger) && a.bounds.Intersects(b.bounds))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? Tuple.Create(a, b) : Tuple.Create(b, a));
-            foreach (var p in now.Where(p => !pairs.Contains(p)).ToArray()) Send(p, "OnTriggerEnter");
-            foreach (var p in pairs.Where(p => !now.Contains(p)).ToArray()) Send(p, "OnTriggerExit");
+            foreach (var p in now.Where(p => !pairs.Contains(p)).OrderBy(Order).ToArray()) Send(p, "OnTriggerEnter");
+            foreach (var p in pairs.Where(p => !now.Contains(p)).OrderBy(Order).ToArray()) Send(p, "OnTriggerExit");
             pairs = now;
         }
+
+        static long Order(Tuple<Collider, Collider> p) { return (long)p.Item1.GetInstanceID() << 32 | (uint)p.Item2.GetInstanceID(); }
 
         static void Send(Tuple<Collider, Collider> p, string message)
         {
