@@ -16,8 +16,7 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
         internal static List<KeyValuePair<double, Action>> invokes = new List<KeyValuePair<double, Action>>();
-        static List<KeyValuePair<double, IEnumerator>> routines = new List<KeyValuePair<double, IEnumerator>>();
-        static Dictionary<IEnumerator, MonoBehaviour> owners = new Dictionary<IEnumerator, MonoBehaviour>();
+        static List<KeyValuePair<double, Action>> routines = new List<KeyValuePair<double, Action>>();
         static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -43,7 +42,7 @@ namespace UnityEngine
         public static void Load(string name)
         {
             foreach (GameObject g in objects.ToArray()) g.DestroyNow();
-            destroys.Clear(); invokes.Clear(); routines.Clear(); owners.Clear();
+            destroys.Clear(); invokes.Clear(); routines.Clear();
             Physics.pairs.Clear();
             scene = name;
             nextScene = null;
@@ -63,22 +62,24 @@ namespace UnityEngine
             Send("FixedUpdate");
             Physics.Step();
             Send("Update");
-            foreach (var i in invokes.Where(i => i.Key <= Now + 1e-4).OrderBy(i => i.Key).ToArray())
-            {
-                invokes.Remove(i);
-                i.Value();
-            }
-            foreach (var r in routines.Where(r => r.Key <= Now + 1e-4).ToArray())
-            {
-                routines.Remove(r);
-                Resume(owners[r.Value], r.Value);
-            }
+            RunDue(invokes);
+            RunDue(routines);
             foreach (var d in destroys.Where(d => d.Value <= Now + 1e-4).ToArray())
             {
                 destroys.Remove(d);
                 d.Key.DestroyNow();
             }
             if (nextScene != null) Load(nextScene);
+        }
+
+        /// <summary>Runs, in time order, what was set to run by now.</summary>
+        static void RunDue(List<KeyValuePair<double, Action>> timers)
+        {
+            foreach (var t in timers.Where(t => t.Key <= Now + 1e-4).OrderBy(t => t.Key).ToArray())
+            {
+                timers.Remove(t);
+                t.Value();
+            }
         }
 
         static IEnumerable<MonoBehaviour> Behaviours()
@@ -109,8 +110,7 @@ namespace UnityEngine
             }
             catch (Exception e) { Fail(e); return; }
             var wait = routine.Current as WaitForSeconds;
-            routines.Add(new KeyValuePair<double, IEnumerator>(Now + (wait == null ? Time.deltaTime : wait.seconds), routine));
-            owners[routine] = owner;
+            routines.Add(new KeyValuePair<double, Action>(Now + (wait == null ? Time.deltaTime : wait.seconds), () => Resume(owner, routine)));
         }
 
         /// <summary>Calls a message or method by name, private or public, on a live script.</summary>

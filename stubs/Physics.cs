@@ -71,18 +71,18 @@ namespace UnityEngine
         {
             transform.position += motion;
             grounded = false;
+            Bounds[] solids = Physics.Live().Where(c => !c.isTrigger && !IsChild(c.transform)).Select(c => c.bounds).ToArray();
             for (int pass = 0; pass < 4; pass++)
             {
                 Bounds b = bounds;
+                float bottom = b.min.y;
                 b.min.y -= 0.01f;
                 float lift = 0;
-                foreach (Collider c in Physics.Live())
+                foreach (Bounds o in solids)
                 {
-                    if (c.isTrigger || c.transform == transform || IsChild(c.transform)) continue;
-                    Bounds o = c.bounds;
                     if (!b.Intersects(o)) continue;
                     grounded = true;
-                    lift = Math.Max(lift, o.max.y - bounds.min.y);
+                    lift = Math.Max(lift, o.max.y - bottom);
                 }
                 if (lift <= 1e-5f) break;
                 transform.position += lift * Vector3.up;
