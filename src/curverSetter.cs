@@ -12,11 +12,13 @@ public class curverSetter : MonoBehaviour {
 	bool isChanging = false;
 
 	/// <summary>
-	/// Sets the bend at once; a target being approached is still approached from there.
+	/// Sets the bend at once; a target that the bend has not reached, or has left, is approached
+	/// from there.
 	/// </summary>
 	public void SetCurve(Vector3 c)
 	{
 		curve = c;
+		isChanging = curve != target;
 	}
 
 	public void SetTarget(Vector3 t)
