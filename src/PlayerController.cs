@@ -1110,6 +1110,7 @@ public class PlayerController : MonoBehaviour {
 				// startPoint must be the junction point so the projection in the straight branch
 				// measures along the new road.
 				startPoint = turnPos.position;
+				targetTurn = currentTurn = 0;
                 Vector3 move = Time.deltaTime * speed * velocity;
                 controller.Move(move);
                 GameUI.distance += speed * Time.deltaTime;
