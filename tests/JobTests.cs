@@ -33,16 +33,25 @@ public class JobTests
         var seen = new HashSet<GameObject>();
         var powerUps = new HashSet<GameObject>();
         float bend = 0;
+        bool paused = false;
         for (int i = 0; i < 1200; i++)
         {
             Play.Frames(1);
             foreach (GameObject g in Play.Get<List<GameObject>>(GameManager.Instance, "list"))
                 if (seen.Add(g) && !g.name.StartsWith("Spacer")) laid.Add(g.name.Replace("(Clone)", ""));
             foreach (RotateObject p in Object.FindObjectsOfType<RotateObject>().Where(p => p.transform.parent != null)) powerUps.Add(p.gameObject);
-            if (!laid.Contains("End World 1")) bend = Mathf.Max(bend, Shader.GetGlobalVector("_Curve").x);
+            int world = Play.Get<int>(GameManager.Instance, "currentPlayerWorldIndex");
+            if (world == 0 && laid.Contains("Start World 1") && !paused)
+            {
+                paused = true;
+                Play.Run("click GameUI.PauseButton");
+                Play.Frames(200);
+                Play.Run("click GameUI.ResumeButton");
+            }
+            if (world == 1 && !laid.Contains("End World 1")) bend = Mathf.Max(bend, Shader.GetGlobalVector("_Curve").x);
         }
-        string[] world = Enumerable.Repeat("Straight", 4).ToArray();
-        var expected = new[] { "Start World 0" }.Concat(world).Concat(new[] { "End World 0", "Start World 1" }).Concat(world).Concat(new[] { "End World 1", "Start World 0" });
+        string[] blocks = Enumerable.Repeat("Straight", 4).ToArray();
+        var expected = new[] { "Start World 0" }.Concat(blocks).Concat(new[] { "End World 0", "Start World 1" }).Concat(blocks).Concat(new[] { "End World 1", "Start World 0" });
         Assert.Equal(expected, laid.Take(13));
         Assert.InRange(bend, 1.9f, 2);
         Assert.True(powerUps.Count >= laid.Count / 3 - 1);
@@ -128,9 +137,17 @@ public class JobTests
     public void JunctionsTurnTheRunnerAndAReturnSendsItBack()
     {
         Play.Start("Endless", 3, "Turn Right", "Straight");
+        Play.Frames(30);
+        Play.Run("swipe left");
         Play.Steer(800);
         Assert.Equal(GameState.Run, Player.state);
         Assert.True(Vector3.Distance(Vector3.right, Player.transform.forward) < 0.01f);
+        float middle = Player.transform.position.z;
+        Play.Run("swipe left");
+        Play.Frames(1);
+        Assert.InRange(Player.transform.position.z, middle, middle + 0.5f);
+        Play.Frames(20);
+        Assert.Equal(middle + 1.5f, Player.transform.position.z, 2);
         Play.Start("Endless", 3, "Return", "Jumper");
         Assert.True(Play.Until(() => Player.transform.forward.z < -0.99f, 800));
         float back = Player.transform.position.z;
