@@ -15,6 +15,7 @@ public class GameManager : MonoBehaviour {
 	List<GameObject> listRight = new List<GameObject>();
 	List<GameObject> listStraight = new List<GameObject>();
 	List<GameObject> listToDestroy = new List<GameObject>();
+	List<GameObject> listBlock = new List<GameObject>();
 	static GameManager instance;
 	Dictionary<int,int> worldsObstacles = new  Dictionary<int,int>();
 	public World Tutorials;
@@ -173,15 +174,15 @@ public class GameManager : MonoBehaviour {
 	public void ReSpawWorld(Vector3 startPos,float rotate)
 	{
 		// If newer pieces already belong to the next world, rewind to the end of the player's
-		// world. Each unpassed piece of the player's world is then subtracted, so those pieces are
+		// world. Each unpassed block of the player's world is then subtracted, so those blocks are
 		// built again. list must not be empty.
 		if(worldsObstacles[list[list.Count - 1].GetInstanceID()] != currentPlayerWorldIndex)
 		{
-			currentBlockCount = Worlds[currentPlayerWorldIndex].WorldLength; 
+			currentBlockCount = (currentPlayerWorldIndex < 0 ? Tutorials : Worlds[currentPlayerWorldIndex]).WorldLength; 
 		}
 		for(int i = list.Count - 1; i >= 0;i--)
 		{
-			if(currentPlayerWorldIndex == worldsObstacles[list[i].GetInstanceID()] && !listToDestroy.Contains(list[i]))
+			if(currentPlayerWorldIndex == worldsObstacles[list[i].GetInstanceID()] && !listToDestroy.Contains(list[i]) && listBlock.Contains(list[i]))
 			{
 				currentBlockCount--;
 			}
@@ -211,11 +212,11 @@ public class GameManager : MonoBehaviour {
 	{
 		if(worldsObstacles[list[list.Count - 1].GetInstanceID()] != currentPlayerWorldIndex)
 		{
-			currentBlockCount = Worlds[currentPlayerWorldIndex].WorldLength; 
+			currentBlockCount = (currentPlayerWorldIndex < 0 ? Tutorials : Worlds[currentPlayerWorldIndex]).WorldLength; 
 		}
 		for(int i = list.Count - 1; i >= 0;i--)
 		{
-			if(currentPlayerWorldIndex == worldsObstacles[list[i].GetInstanceID()] && !listToDestroy.Contains(list[i]))
+			if(currentPlayerWorldIndex == worldsObstacles[list[i].GetInstanceID()] && !listToDestroy.Contains(list[i]) && listBlock.Contains(list[i]))
 			{
 				currentBlockCount--;
 			}
@@ -379,6 +380,7 @@ public class GameManager : MonoBehaviour {
 			if(!isJetpackMode)
 			{
 				currentBlockCount ++;
+				listBlock.Add(list[list.Count - 1]);
 			}
 		}
 	}
