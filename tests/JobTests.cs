@@ -62,21 +62,7 @@ public class JobTests
     public void TutorialShowsItsPromptsInOrderThenHandsOnToTheWorlds()
     {
         Play.Start("Endless", 0);
-        var prompts = new List<string>();
-        var moves = new Dictionary<string, string> { { "SwipeLeft", "swipe left" }, { "SwipeRight", "swipe right" }, { "SwipeUp", "swipe up" }, { "SwipeDown", "swipe down" }, { "Tap", "tap" } };
-        for (int i = 0; i < 1300; i++)
-        {
-            Play.Frames(1);
-            string prompt = Tutorial.Instance && Tutorial.Instance.Panel.activeSelf ? Tutorial.Instance.Title.text : "";
-            if (prompt != "" && !prompts.Contains(prompt)) prompts.Add(prompt);
-            float into = Player.transform.position.z - Object.FindObjectsOfType<BlockInfo>().Select(b => b.StartObject.transform.position.z)
-                .Where(z => z <= Player.transform.position.z).DefaultIfEmpty(0).Max();
-            if (moves.ContainsKey(prompt) && into >= (prompt == "SwipeUp" ? 3.8f : 3.2f))
-            {
-                Play.Run(moves[prompt]);
-                moves.Remove(prompt);
-            }
-        }
+        List<string> prompts = Play.FollowTutorial(1300);
         Assert.Equal(new[] { "SwipeLeft", "SwipeRight", "SwipeUp", "SwipeDown", "Tap", "TextInfo" }, prompts);
         Assert.Equal(1, PlayerPrefs.GetInt("SHOW_TUTORIAL"));
         Assert.False(GameManager.Instance.isTutorial);
@@ -294,9 +280,23 @@ public class JobTests
         Assert.Equal(GameState.Run, Player.state);
         Assert.All(laid, g => Assert.True(g == null));
         Assert.True(Play.Track().Count >= 6);
+        Assert.DoesNotContain("Start World 0", Play.Track());
         Assert.True(Play.Until(() => Player.state == GameState.GameOver));
         Assert.Equal("Dead", Play.Model.trigger);
         Assert.Contains("panel LosePanel: ShowPanel", Play.View());
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
+    public void ASkateboardLifeInTheTutorialGoesOnThroughTheRestOfIt()
+    {
+        Play.Start("Endless", 0);
+        PlayerPrefs.SetInt("SURBOARD_COUNT", 1);
+        Play.Frames(5);
+        Play.Run("click GameUI.OnSkateBoardButton");
+        Assert.True(Play.Until(() => !Play.Get<bool>(Player, "isSkateBoard")));
+        Assert.Equal("TextInfo", Play.FollowTutorial(1300).Last());
+        Assert.Equal(0, Play.Get<int>(GameManager.Instance, "currentPlayerWorldIndex"));
         Assert.Equal(0, Engine.Errors);
     }
 

@@ -79,4 +79,25 @@ static class Play
                 Run(Get<Transform>(Player, "turnPos").parent.GetComponent<BlockInfo>().Direction > 0 ? "swipe right" : "swipe left");
         }
     }
+
+    /// <summary>Steps frames, making the move that each tutorial prompt asks for; returns the prompts shown.</summary>
+    public static List<string> FollowTutorial(int frames)
+    {
+        var prompts = new List<string>();
+        var moves = new Dictionary<string, string> { { "SwipeLeft", "swipe left" }, { "SwipeRight", "swipe right" }, { "SwipeUp", "swipe up" }, { "SwipeDown", "swipe down" }, { "Tap", "tap" } };
+        for (int i = 0; i < frames; i++)
+        {
+            Frames(1);
+            string prompt = Tutorial.Instance && Tutorial.Instance.Panel.activeSelf ? Tutorial.Instance.Title.text : "";
+            if (prompt != "" && !prompts.Contains(prompt)) prompts.Add(prompt);
+            float into = Player.transform.position.z - UnityEngine.Object.FindObjectsOfType<BlockInfo>().Select(b => b.StartObject.transform.position.z)
+                .Where(z => z <= Player.transform.position.z).DefaultIfEmpty(0).Max();
+            if (moves.ContainsKey(prompt) && into >= (prompt == "SwipeUp" ? 3.8f : 3.2f))
+            {
+                Run(moves[prompt]);
+                moves.Remove(prompt);
+            }
+        }
+        return prompts;
+    }
 }
