@@ -38,9 +38,10 @@ namespace UnityEngine
             return g;
         }
 
-        /// <summary>Drops every scene object and builds the scene registered under that name.</summary>
+        /// <summary>Drops every scene object and builds the scene registered under that name; a name with no scene is an error and loads nothing.</summary>
         public static void Load(string name)
         {
+            if (!scenes.ContainsKey(name)) { nextScene = null; Console.Error.WriteLine("Scene '" + name + "' couldn't be loaded: the host holds no scene of that name."); return; }
             foreach (GameObject g in objects.ToArray()) g.DestroyNow();
             destroys.Clear(); invokes.Clear(); routines.Clear();
             Physics.pairs.Clear();
