@@ -335,6 +335,7 @@ public class GameOverMenu: MonoBehaviour{
 	public void OnButtonClick(string buttonName){
 		switch(buttonName){
 		case "PlayAgain":
+			GameUI.coinCount = 0;
 			AdsController.ShowInterstitialAd();
 			SceneManager.LoadScene("Endless");
 			break;
@@ -348,6 +349,7 @@ public class GameOverMenu: MonoBehaviour{
 			ShowLeaderBoard();
 			break;
 		case "Home":
+			GameUI.coinCount = 0;
 			AdsController.ShowInterstitialAd();
 			SceneManager.LoadScene("MainMenu");
 			break;

@@ -55,7 +55,6 @@ public class GameUI : MonoBehaviour
     {
 
         _Instance = this;
-        coinCount = 0;
         distance = 0;
         ItemsPanel = transform.FindChild("ItemsPanel").gameObject;
         startPanel = transform.FindChild("StartPanel").gameObject;
