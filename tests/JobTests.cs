@@ -391,9 +391,18 @@ public class JobTests
         Assert.True(Play.Until(() => Player.state == GameState.GameWin));
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
         Assert.Contains("panel WinPanel: ShowPanel", Play.View());
+        Assert.Contains("WinPanel/LabelCoin: 3", Play.View());
         Play.Run("click GameUI.NextLevel");
         Play.Frames(1);
         Assert.Equal("Level2", Scene);
+        Assert.True(Play.Until(() => Player.state == GameState.GameWin));
+        Assert.Contains("WinPanel/LabelCoin: 6", Play.View());
+        Play.Run("click GameUI.NextLevel");
+        Play.Frames(1);
+        Assert.True(Play.Until(() => Player.state == GameState.GameWin));
+        Play.Run("click GameUI.NextLevel");
+        Play.Frames(2);
+        Assert.Equal("Level3", Scene);
         Play.Run("click GameUI.QuitButton");
         Play.Frames(2);
         Assert.True(Object.FindObjectsOfType<Image>()[1].color.g == 1);

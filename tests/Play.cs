@@ -19,6 +19,7 @@ static class Play
         Gift = 0;
         GooglePlayConnection.state = GPConnectionState.STATE_DISCONNECTED;
         Engine.Errors = 0;
+        GameUI.coinCount = 0;
         Host.Start(scene);
         if (blocks.Length > 0)
             foreach (World w in GameManager.Instance.Worlds)
