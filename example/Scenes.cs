@@ -72,7 +72,7 @@ public static class Scenes
     {
         foreach (float z in zs)
         {
-            GameObject coin = Box("Coin", block, new Vector3(0, y, z), Vector3.one, "Coin", true, typeof(Renderer), typeof(CoinScript), typeof(Rotate), typeof(RandomLane));
+            GameObject coin = Box("Coin", block, new Vector3(0, y, z), Vector3.one, "Coin", true, typeof(Renderer), typeof(Rigidbody), typeof(CoinScript), typeof(Rotate), typeof(RandomLane));
             coin.GetComponent<Rotate>().isAuto = true;
         }
     }
@@ -142,7 +142,7 @@ public static class Scenes
         pc.jumpMagicForce = 12;
         pc.Players = Characters();
         pc.Chaser = Node("Chaser", player.transform, new Vector3(0, 0, -10), typeof(Animation));
-        pc.TrackerCoin = Box("TrackerCoin", player.transform, Vector3.zero, new Vector3(2, 1, 1), "Untagged", true, typeof(Rigidbody), typeof(DestroyTrigger));
+        pc.TrackerCoin = Box("TrackerCoin", player.transform, Vector3.zero, new Vector3(2, 1, 1), "Untagged", true, typeof(DestroyTrigger));
         pc.Effects = new[] { "frameBall", "skillAttack2", "energyBlast" }.Select(n => Prefab(new GameObject(n))).ToArray();
         Node("Main Camera", player.transform, new Vector3(0, 3, -5), typeof(Camera)).tag = "MainCamera";
 
@@ -152,7 +152,7 @@ public static class Scenes
         Transform top = Ui<Animation>("TopPanel", ui.transform).transform;
         gameUI.CoinLabel = Label(top, "CoinLabel", "0");
         gameUI.DistanceLabel = Label(Ui(top, "DistanceRow")[0].transform, "DistanceLabel", "0");
-        gameUI.SkateBoardButton = Ui(top, "SkateBoardButton")[0];
+        gameUI.SkateBoardButton = Ui<Image>("SkateBoardButton", top).gameObject;
         Ui(ui.transform, "StartPanel");
         Transform items = Ui<ItemPanel>("ItemsPanel", ui.transform).transform;
         items.GetComponent<ItemPanel>().Icons = new[] { "magnet", "nitros", "x_icon", "shoe", "skateboardmenu" }.Select(n => new Sprite { name = n }).ToArray();
