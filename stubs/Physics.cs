@@ -138,10 +138,11 @@ namespace UnityEngine
                 if (r != null && g.activeInHierarchy) g.transform.position += r.velocity * Time.deltaTime;
             }
             List<Collider> live = Live();
+            Dictionary<Collider, Bounds> box = live.ToDictionary(c => c, c => c.bounds);
             var now = new HashSet<Tuple<Collider, Collider>>();
             foreach (Collider a in live.Where(c => c.Moving))
                 foreach (Collider b in live)
-                    if (a != b && (a.isTrigger || b.isTrigger) && a.bounds.Intersects(b.bounds))
+                    if (a != b && (a.isTrigger || b.isTrigger) && box[a].Intersects(box[b]))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? Tuple.Create(a, b) : Tuple.Create(b, a));
             foreach (var p in now.Where(p => !pairs.Contains(p)).OrderBy(Order).ToArray()) Send(p, "OnTriggerEnter");
             foreach (var p in pairs.Where(p => !now.Contains(p)).OrderBy(Order).ToArray()) Send(p, "OnTriggerExit");
