@@ -98,11 +98,19 @@ public static class Host
             if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + " " + on.StartObject.transform.position + ", " + In(on, player).ToString("F1") + " in");
             foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) s.AppendLine("enemy " + e.name + " at " + e.transform.position);
         }
+        CoinScript[] coins = Object.FindObjectsOfType<CoinScript>();
+        int flying = coins.Count(c => c.GetComponent<CoinMoving>()), shown = coins.Count(c => !c.GetComponent<CoinMoving>() && c.GetComponent<Renderer>().enabled);
+        if (coins.Length > 0) s.AppendLine("coins: " + shown + " shown, " + (coins.Length - shown - flying) + " hidden, " + flying + " flying");
         foreach (var g in Shader.Globals) s.AppendLine("shader " + g.Key + ": " + g.Value);
         s.AppendLine("audio: " + string.Join(", ", Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name + " " + a.volume.ToString("F1"))));
         foreach (ScrollingBG bg in Object.FindObjectsOfType<ScrollingBG>())
+        {
+            ExplosionControl walls = Object.FindObjectsOfType<ExplosionControl>()[0];
             s.AppendLine("scenery: background " + bg.GetComponent<Renderer>().material.mainTextureOffset + ", light " + Object.FindObjectsOfType<Light>()[0].range
+                + ", box facing " + Object.FindObjectsOfType<RotateObject>().First(r => r.name == "FlyingBox").transform.forward
+                + ", " + (walls.wall1.activeSelf ? walls.wall1 : walls.wall2).name + " stands"
                 + ", pieces " + string.Join(" ", Object.FindObjectsOfType<BoxCollider>().Where(c => c.CompareTag("CanDestroy")).Select(c => c.transform.position)));
+        }
         s.AppendLine("ads: " + AdsController.loaded + " loaded, " + AdsController.shown + " shown");
         GooglePlayManager play = SA_Singleton<GooglePlayManager>.instance;
         foreach (var board in play.scores) s.AppendLine("scores " + board.Key + ": " + string.Join(", ", board.Value));
