@@ -230,6 +230,26 @@ public class JobTests
     }
 
     [Fact]
+    public void AMagnetLeavesTheTrackBesideTheRunnerInPlace()
+    {
+        Play.Start("Endless", 3, "Return", "Jumper");
+        Play.PowerUp("Magnet");
+        GameManager.Instance.timeToGeneratePowerup = 1;
+        Vector3 heading = Player.transform.forward;
+        Assert.True(Play.Until(() =>
+        {
+            bool back = Vector3.Dot(heading, Player.transform.forward) < -0.99f;
+            if (back) Play.Run("swipe left");
+            heading = Player.transform.forward;
+            return back && Play.Item == GameItem.Magnet;
+        }));
+        Play.Frames(400);
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.True(Player.transform.position.y > 0.9f);
+        Assert.Equal(0, Engine.Errors);
+    }
+
+    [Fact]
     public void JetpackLaysItsOwnTrackAndFliesOverIt()
     {
         Pick("JetPack", GameItem.JetPack);
