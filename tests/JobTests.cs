@@ -134,6 +134,7 @@ public class JobTests
         Assert.InRange(Player.transform.position.z, middle, middle + 0.5f);
         Play.Frames(20);
         Assert.Equal(middle + 1.5f, Player.transform.position.z, 2);
+        Assert.Equal(0, Engine.Errors);
         Play.Start("Endless", 3, "Return", "Jumper");
         Assert.True(Play.Until(() => Player.transform.forward.z < -0.99f, 800));
         float back = Player.transform.position.z;
@@ -223,6 +224,7 @@ public class JobTests
         Assert.Equal("Skate", Play.Model.state);
         Assert.InRange(Lasts(GameItem.SurfBoard), 1120, 1130);
         Assert.Equal("Run", Play.Model.state);
+        Assert.Equal(0, Engine.Errors);
         Play.Start("Endless", 3, "Straight");
         Play.PowerUp("Box");
         Assert.True(Play.Until(() => Play.Gift != 0));
@@ -305,11 +307,6 @@ public class JobTests
         Assert.Equal("Dead", Play.Model.trigger);
         Assert.Contains("panel LosePanel: ShowPanel", Play.View());
         Assert.Equal(0, Engine.Errors);
-    }
-
-    [Fact]
-    public void ASkateboardLifeInTheTutorialGoesOnThroughTheRestOfIt()
-    {
         Play.Start("Endless", 0);
         PlayerPrefs.SetInt("SURBOARD_COUNT", 1);
         Play.Frames(5);
