@@ -166,6 +166,7 @@ public class GameManager : MonoBehaviour {
 			GameObject g = listToDestroy[0];
 			worldsObstacles.Remove(g.GetInstanceID());
 			list.Remove(g);
+			listBlock.Remove(g);
 			listToDestroy.RemoveAt(0);
 			Destroy(g);
 		}
@@ -199,6 +200,7 @@ public class GameManager : MonoBehaviour {
 		}
 		listToDestroy = new List<GameObject>();
 		list = new List<GameObject>();
+		listBlock.Clear();
 		// Regeneration restarts from flat ground at the given position and heading.
 		EndBlockPos = startPos; EndBlockPos.y = 0;
 		currentHeight = 0;
@@ -233,6 +235,7 @@ public class GameManager : MonoBehaviour {
 		}
 		listToDestroy = new List<GameObject>();
 		list = new List<GameObject>();
+		listBlock.Clear();
 		EndBlockPos = startPos;
 		isJetpackMode = true; EndBlockPos.y = 0;
 		currentHeight = 0;
