@@ -363,12 +363,14 @@ public class GameUI : MonoBehaviour
 
     public void QuitButton()
     {
+        coinCount = 0;
         AdsController.ShowInterstitialAd();
         SceneManager.LoadScene("MainMenu");
     }
 
     public void ResetButton()
     {
+        coinCount = 0;
         AdsController.ShowInterstitialAd();
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }

@@ -349,7 +349,7 @@ public class JobTests
     public void PauseResumeRestartAndQuitWithTheInterstitial()
     {
         Play.Start("Endless", 3, "Straight");
-        Play.Frames(60);
+        Play.Frames(150);
         Play.Run("click GameUI.PauseButton");
         Assert.Equal(GameState.Pause, Player.state);
         Vector3 at = Player.transform.position;
@@ -361,10 +361,12 @@ public class JobTests
         Assert.True(Player.transform.position.z > at.z);
         Assert.Contains("panel PausePanel: HidePanel", Play.View());
         int shown = AdsController.shown;
+        Assert.True(GameUI.coinCount > 0);
         Play.Run("click GameUI.ResetButton");
         Play.Frames(2);
         Assert.Equal("Endless", Scene);
         Assert.True(GameUI.distance < 1);
+        Assert.Equal(0, GameUI.coinCount);
         Play.Run("click GameUI.QuitButton");
         Play.Frames(1);
         Assert.Equal("MainMenu", Scene);
