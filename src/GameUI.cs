@@ -387,8 +387,10 @@ public class GameUI : MonoBehaviour
         int coin = GetCoinToContinue();
         if (total >= coin)
         {
-            // Clearing this stops the countdown and lets the pause and win panels show again.
+            // Clearing this, and the clock still pending, stops the countdown and lets the pause and
+            // win panels show again.
             isLoseGame = 0;
+            CancelInvoke("ShowGameOverClock");
             PlayerController.Instance.Continue();
             ShowTopPanel();
             HideGameOver();

@@ -597,6 +597,9 @@ public class PlayerController : MonoBehaviour {
         InputController.Static.swipeDown = false;
         isTurning = false;
         isJumping = false;
+        hurtCount = 0;
+        chaserDistance = farChaserDistance;
+        CancelInvoke("MoveChaserFar");
     }
 
 

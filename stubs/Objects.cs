@@ -197,7 +197,20 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.invokes.Add(new KeyValuePair<double, Action>(Engine.Now + time, () => Engine.Call(this, methodName)));
+            Engine.invokes.Add(new KeyValuePair<double, Action>(Engine.Now + time, new Invoked { owner = this, name = methodName }.Run));
+        }
+
+        /// <summary>Drops this script's pending Invokes of that method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(t => t.Value.Target is Invoked i && i.owner == this && i.name == methodName);
+        }
+
+        class Invoked
+        {
+            public MonoBehaviour owner;
+            public string name;
+            public void Run() { Engine.Call(owner, name); }
         }
 
         public void StartCoroutine(IEnumerator routine) { Engine.Resume(this, routine); }

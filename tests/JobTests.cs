@@ -93,6 +93,21 @@ public class JobTests
         Play.Frames(1);
         Play.Run("key RightArrow");
         Assert.Equal(GameState.GameOver, Player.state);
+        // After a Continue the hurts count from none again and the chaser falls back.
+        PlayerPrefs.SetInt("TOTAL_COIN", 500);
+        Play.Frames(200);
+        Play.Run("click GameUI.ContinueButton");
+        Play.Frames(30);
+        Play.Run("tap");
+        Assert.True(Play.Until(() => Player.transform.position.z > rock.position.z - 0.5f));
+        Assert.True(Player.Chaser.transform.localPosition.z < -2);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Equal(GameState.Run, Player.state);
+            Play.Run("key RightArrow");
+            Play.Frames(1);
+        }
+        Assert.Equal(GameState.GameOver, Player.state);
         Assert.Equal(0, Engine.Errors);
     }
 

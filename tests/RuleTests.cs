@@ -89,7 +89,8 @@ public class RuleTests
         PlayerPrefs.SetInt("TOTAL_COIN", 1600);
         Die();
         Play.Run("click GameUI.ContinueButton");
-        Play.Frames(30);
+        Play.Frames(300);
+        Assert.Equal("Endless", Scene);
         Die();
         Assert.Equal("1000 coins", GameUI.Instance.CoinToContinue.text);
         Play.Run("click GameUI.ContinueButton");
