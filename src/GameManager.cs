@@ -375,8 +375,9 @@ public class GameManager : MonoBehaviour {
 			int index = UnityEngine.Random.Range(0,lsRandom.Count);
 			if(worldIndex < 0)
 			{
-				// The tutorial places Obstacles in order. Start sets WorldLength to
-				// Obstacles.Length, which keeps the index in range.
+				// The tutorial places all its Obstacles in order, unfiltered. Start sets WorldLength
+				// to Obstacles.Length, which keeps the index in range.
+				lsRandom = new List<GameObject>(Tutorials.Obstacles);
 				index = currentBlockCount;
 			}
 			Generate(lsRandom,world,index);

@@ -69,6 +69,13 @@ public class JobTests
         Assert.True(Tutorial.Instance == null);
         Assert.Equal(0, Play.Get<int>(GameManager.Instance, "worldIndex"));
         Assert.Equal(0, Engine.Errors);
+        // A turn in the tutorial doesn't change the order of the pieces after it.
+        Play.Start("Endless", 0);
+        World tutorial = GameManager.Instance.Tutorials;
+        tutorial.Obstacles = tutorial.Obstacles.Take(1).Append(GameManager.Instance.Worlds[0].Obstacles.First(b => b.name == "Turn Left")).Concat(tutorial.Obstacles.Skip(1)).ToArray();
+        Play.Frames(30);
+        Assert.Equal(new[] { "Start Tutorial", "Spacer", "Tutorial SwipeLeft", "Spacer", "Turn Left", "Spacer", "Tutorial SwipeRight" }, Play.Track());
+        Assert.Equal(0, Engine.Errors);
     }
 
     [Fact]
