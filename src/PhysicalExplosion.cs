@@ -21,8 +21,9 @@ public class PhysicalExplosion : MonoBehaviour {
                 hitColliders[i].GetComponent<Rigidbody>().AddExplosionForce(Force, transform.position, Radius, 0.0f);
             }
         }
-        // Removes the explosion about 0.2 s later, so force is applied on every frame until then.
+        // Removes the explosion about 0.2 s later; the force is applied once, on the first frame.
         Destroy(gameObject, 0.2f);
+        enabled = false;
         
     }
 

@@ -564,7 +564,7 @@ public class JobTests
         Vector3 at = piece.position;
         Play.Run("key Q");
         Play.Frames(20);
-        Assert.True(piece.position.x > at.x + 1);
+        Assert.InRange(piece.position.x, at.x + 1, at.x + 3);
         Assert.Empty(Object.FindObjectsOfType<PhysicalExplosion>());
         ExplosionControl control = Object.FindObjectsOfType<ExplosionControl>()[0];
         Play.Run("key W");
