@@ -98,6 +98,7 @@ public static class Host
             if (on != null) s.AppendLine("on: " + on.name.Replace("(Clone)", "") + " " + on.StartObject.transform.position + ", " + In(on, player).ToString("F1") + " in");
             foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) s.AppendLine("enemy " + e.name + " at " + e.transform.position);
         }
+        foreach (PlayerInfo c in Object.FindObjectsOfType<PlayerInfo>()) s.AppendLine("character " + c.Name + " in " + c.transform.parent.name);
         CoinScript[] coins = Object.FindObjectsOfType<CoinScript>();
         int flying = coins.Count(c => c.GetComponent<CoinMoving>()), shown = coins.Count(c => !c.GetComponent<CoinMoving>() && c.GetComponent<Renderer>().enabled);
         if (coins.Length > 0) s.AppendLine("coins: " + shown + " shown, " + (coins.Length - shown - flying) + " hidden, " + flying + " flying");

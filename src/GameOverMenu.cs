@@ -159,7 +159,7 @@ public class GameOverMenu: MonoBehaviour{
 		}else{
 
 			if(giftType == GiftType.Piece){
-				GameObject player = GameObject.Instantiate(players[PlayerController.PlayerIndex]);
+				GameObject player = GameObject.Instantiate(players[playerTargetIndex]);
 				player.transform.parent = this.GiftBoxOpened[2].transform;
 				player.transform.localRotation = Quaternion.Euler (0, 180, 0);
 				player.transform.localPosition = new Vector3 (0, -1.65f, 0);

@@ -182,6 +182,7 @@ public class RuleTests
             Play.Frames(1);
             Play.Run("tap");
             Assert.Equal("Collect numbers to unlock new character.", Object.FindObjectsOfType<GameOverMenu>()[0].title.text);
+            Assert.Contains("character Ninja in PieceGift", Play.View());
             Play.Frames(12);
             Play.Run("tap");
         }
