@@ -377,9 +377,11 @@ public class GameUI : MonoBehaviour
 
     public void ContinueButton()
     {
-        // A run that cannot continue restarts the scene instead of charging coins.
+        // A run that cannot continue banks its coins and restarts the scene instead of charging coins.
         if (!PlayerController.Instance.CanContinue())
         {
+            PlayerPrefs.SetInt("TOTAL_COIN", PlayerPrefs.GetInt("TOTAL_COIN") + coinCount);
+            coinCount = 0;
             SceneManager.LoadScene(SceneManager.GetActiveScene().name);
             return;   
         }
