@@ -723,7 +723,8 @@ public class PlayerController : MonoBehaviour {
             case "EndJumpable":
                 // EndJumpable undoes everything StartSwing set: parenting, chaser, tracker, speed
                 // and pose. The Swinger is then destroyed, so each block's swinger is used only
-                // once.
+                // once. A runner that passed the Jumpable without a swing keeps its item and speed.
+                if (item != GameItem.Swing) break;
                 isJumpable = false;
                 item = GameItem.None;
                 if (isSkateBoard) {
