@@ -337,6 +337,16 @@ public class JobTests
         Assert.Equal("TextInfo", Play.FollowTutorial(1300).Last());
         Assert.Equal(0, Play.Get<int>(GameManager.Instance, "currentPlayerWorldIndex"));
         Assert.Equal(0, Engine.Errors);
+        // A life taken in the tutorial while the first world is laid ahead.
+        Play.Start("Endless", 0);
+        GameManager.Instance.Tutorials.Obstacles = GameManager.Instance.Tutorials.Obstacles.Where(b => b.name == "Tutorial Tap").ToArray();
+        PlayerPrefs.SetInt("SURBOARD_COUNT", 1);
+        Play.Frames(5);
+        Play.Run("click GameUI.OnSkateBoardButton");
+        Assert.True(Play.Until(() => !Play.Get<bool>(Player, "isSkateBoard")));
+        Assert.Equal(GameState.Run, Player.state);
+        Assert.Equal(new[] { "End Tutorial", "Start World 0" }, Play.Track().Take(2));
+        Assert.Equal(0, Engine.Errors);
     }
 
     static string Scene { get { return SceneManager.GetActiveScene().name; } }
