@@ -152,8 +152,8 @@ public class GameUI : MonoBehaviour
     /// </summary>
     void LoadMenuGame()
     {
-        int from = PlayerPrefs.GetInt("TOTAL_COIN") + GameUI.coinCount;
-        PlayerPrefs.SetInt("TOTAL_COIN", from);
+        int total = PlayerPrefs.GetInt("TOTAL_COIN") + GameUI.coinCount;
+        PlayerPrefs.SetInt("TOTAL_COIN", total);
         SceneManager.LoadScene("GameMenu");
     }
 
@@ -206,7 +206,7 @@ public class GameUI : MonoBehaviour
             int total = PlayerPrefs.GetInt ("TOTAL_COIN") + GameUI.coinCount;
             int bestScore = Mathf.RoundToInt (PlayerPrefs.GetFloat ("BEST_DISTANCE", 0));
             losePanel.transform.FindChild ("LabelTotalCoin").GetComponent<UnityEngine.UI.Text> ().text = total.ToString ();
-            losePanel.transform.FindChild ("LabelBestDistance").GetComponent<UnityEngine.UI.Text> ().text = Mathf.RoundToInt ((float)bestScore).ToString ();
+            losePanel.transform.FindChild ("LabelBestDistance").GetComponent<UnityEngine.UI.Text> ().text = bestScore.ToString ();
             losePanel.transform.FindChild ("LabelDistance").GetComponent<UnityEngine.UI.Text> ().text = Mathf.RoundToInt (distance).ToString ();
         } else {
             int total = PlayerPrefs.GetInt ("TOTAL_COIN");
@@ -299,21 +299,21 @@ public class GameUI : MonoBehaviour
             return;
         }
         GameObject topPanel = transform.FindChild("TopPanel").gameObject;
-        GameObject losePanel = transform.FindChild("WinPanel").gameObject;
+        GameObject winPanel = transform.FindChild("WinPanel").gameObject;
         CoinToContinue.text = GetCoinToContinue() + " coins";
         topPanel.GetComponent<Animation>().Play("HideTopPanel");
-        losePanel.transform.FindChild("LabelCoin").GetComponent<UnityEngine.UI.Text>().text = GameUI.coinCount.ToString();
+        winPanel.transform.FindChild("LabelCoin").GetComponent<UnityEngine.UI.Text>().text = GameUI.coinCount.ToString();
         if (Level == 0) {
             int total = PlayerPrefs.GetInt ("TOTAL_COIN") + GameUI.coinCount;
             // Distance-run coins are saved here at once, because a win does not pass through
             // LoadMenuGame.
             PlayerPrefs.SetInt ("TOTAL_COIN", total);
-            losePanel.transform.FindChild ("LabelTotalCoin").GetComponent<UnityEngine.UI.Text> ().text = total.ToString ();
+            winPanel.transform.FindChild ("LabelTotalCoin").GetComponent<UnityEngine.UI.Text> ().text = total.ToString ();
         } else {
             int total = PlayerPrefs.GetInt ("TOTAL_COIN");
-            losePanel.transform.FindChild ("LabelTotalCoin").GetComponent<UnityEngine.UI.Text> ().text = total.ToString ();
+            winPanel.transform.FindChild ("LabelTotalCoin").GetComponent<UnityEngine.UI.Text> ().text = total.ToString ();
         }
-        losePanel.GetComponent<Animation>().Play("ShowPanel");
+        winPanel.GetComponent<Animation>().Play("ShowPanel");
     }
     public void HideWinPanel()
     {
