@@ -30,7 +30,7 @@ public class GameUI : MonoBehaviour
     /// value the countdown counts from. That value is read at least half a second into the level,
     /// so it is never zero while a countdown runs.
     /// </summary>
-    private float isLoseGame=0;
+    private float loseClockStart=0;
     public UnityEngine.UI.Image Clock;
     public GameUI()
     {
@@ -123,19 +123,19 @@ public class GameUI : MonoBehaviour
             DistanceLabel.text = Mathf.RoundToInt(distance).ToString();
         }
         // Gives a five-second lose countdown that ends by banking coins and returning to the menu.
-        if (isLoseGame > 0)
+        if (loseClockStart > 0)
         {
-            float time = Time.timeSinceLevelLoad - isLoseGame;
+            float time = Time.timeSinceLevelLoad - loseClockStart;
             if (isStopClock)
             {
                 // This sets the start to the current time. While the need-coin panel is open the
                 // elapsed time stays near zero, and after it closes the countdown runs the full
                 // five seconds again.
-                isLoseGame += time;
+                loseClockStart += time;
             }
             else if (time >= 5)
             {
-                isLoseGame = 0;
+                loseClockStart = 0;
                 LoadMenuGame();
             }
             else
@@ -283,7 +283,7 @@ public class GameUI : MonoBehaviour
 
     void ShowGameOverClock()
     {
-        isLoseGame = Time.timeSinceLevelLoad;
+        loseClockStart = Time.timeSinceLevelLoad;
     }
 
     public void HideGameOver()
@@ -294,7 +294,7 @@ public class GameUI : MonoBehaviour
     public void ShowWinPanel()
     {
         // No win panel while the lose countdown runs, so a loss wins out over a later win.
-        if (isLoseGame>0)
+        if (loseClockStart>0)
         {
             return;
         }
@@ -323,7 +323,7 @@ public class GameUI : MonoBehaviour
     public void ShowPausePanel()
     {
         // Pause is ignored once the lose countdown has started.
-        if (isLoseGame>0)
+        if (loseClockStart>0)
         {
             return;
         }
@@ -391,7 +391,7 @@ public class GameUI : MonoBehaviour
         {
             // Clearing this, and the clock still pending, stops the countdown and lets the pause and
             // win panels show again.
-            isLoseGame = 0;
+            loseClockStart = 0;
             CancelInvoke("ShowGameOverClock");
             PlayerController.Instance.Continue();
             ShowTopPanel();
