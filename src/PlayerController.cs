@@ -342,7 +342,6 @@ public class PlayerController : MonoBehaviour {
         // This restores the model offset that RollPlayer raised, whichever animation is playing.
         playerAnimator.transform.localPosition = localAnimatorPosition;
         isRolling = false;
-        rollingTime = 0;
         if(isRollNext){
                 RollPlayer();
                 isRollNext = false;
@@ -417,9 +416,9 @@ public class PlayerController : MonoBehaviour {
     }
 
     IEnumerator DisableAttack(){
-        float rollingTime = 1.0f;
-        while(rollingTime > 0){
-            rollingTime -= 0.1f;
+        float attackTime = 1.0f;
+        while(attackTime > 0){
+            attackTime -= 0.1f;
             yield return new WaitForSeconds(0.1f);
         }
         isAttacking = false;
