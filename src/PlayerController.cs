@@ -361,7 +361,6 @@ public class PlayerController : MonoBehaviour {
                 playerAnimator.Play("Skate");
                 playerAnimator.applyRootMotion = true;
                 ResetLocalAnimatorPos(skateRotateY);
-                playerAnimator.applyRootMotion = true;
             }
             else {
                 playerAnimator.Play("Run");
@@ -427,7 +426,6 @@ public class PlayerController : MonoBehaviour {
             playerAnimator.Play("Skate");
             playerAnimator.applyRootMotion = true;
             ResetLocalAnimatorPos(skateRotateY);
-            playerAnimator.applyRootMotion = true;
         }
         else {
             playerAnimator.applyRootMotion = false;
@@ -730,7 +728,6 @@ public class PlayerController : MonoBehaviour {
                     playerAnimator.Play("Skate");
                     playerAnimator.applyRootMotion = true;
                     ResetLocalAnimatorPos(skateRotateY);
-                    playerAnimator.applyRootMotion = true;
                 } else {
                     playerAnimator.Play("Run");
                     ResetLocalAnimatorPos(0);
@@ -917,7 +914,6 @@ public class PlayerController : MonoBehaviour {
                 EnableSkateBoard(true);
                 playerAnimator.applyRootMotion = true;
                 ResetLocalAnimatorPos(skateRotateY);
-                playerAnimator.applyRootMotion = true;
             }
             else {
                 playerAnimator.Play("Run");
@@ -996,7 +992,6 @@ public class PlayerController : MonoBehaviour {
                     playerAnimator.Play("Skate");
                     playerAnimator.applyRootMotion = true;
                     ResetLocalAnimatorPos(skateRotateY);
-                    playerAnimator.applyRootMotion = true;
                 }
             }
             // A jump queued in mid-air (isDoubleJump) is fired on touchdown with 1.5 times
