@@ -714,7 +714,7 @@ public class PlayerController : MonoBehaviour {
 
                     //Init Swinger for next route
                     Swinger = collider.gameObject.transform.parent.FindChild("Swinger").gameObject;
-                    Invoke("DisableJumable", 0.5f);
+                    Invoke("DisableJumpable", 0.5f);
                 }
                 break;
             case "EndJumpable":
@@ -839,7 +839,7 @@ public class PlayerController : MonoBehaviour {
             // long as the item panel.
             GameManager.Instance.ChangeToJetPackMode(this.startPoint, this.rotateY, 15 * timeScale);
             // After 0.5 s the player is raised from 2 to 5 and the flying loop starts.
-            Invoke("CheckFlying", 0.5f);
+            Invoke("StartFlying", 0.5f);
         } else if (it == GameItem.Multiplier) {
             icon = "x_icon";
             int multiplierTime = PlayerPrefs.GetInt("MULTIPLY_TIME",0);
@@ -900,7 +900,7 @@ public class PlayerController : MonoBehaviour {
         isSkateFromMenu = true;
         EnableSkateBoard(true);
     }
-    void CheckFlying() {
+    void StartFlying() {
         Vector3 pos = controller.transform.position;
         pos.y = 5;
         controller.transform.position = pos;
@@ -942,7 +942,7 @@ public class PlayerController : MonoBehaviour {
         GameManager.Instance.TurnOffJetPack();
         GameUI.Instance.HideItemPanel();
     }
-    void DisableJumable() {
+    void DisableJumpable() {
         isJumpable = false;
     }
 
