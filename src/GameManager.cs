@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour {
 	public GameObject EndObject;
 	
 	public GameObject[] PowerUps;
-	float timeCountPoperUp = 0;
+	float timeCountPowerUp = 0;
 	int currentPlayerWorldIndex;
 	int currentBlockCount = 0;
 	int jetPackBlockCount = 14;
@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	bool isJetpackMode = false;
-	public void ReSpawWorld(Vector3 startPos,float rotate)
+	public void RespawnWorld(Vector3 startPos,float rotate)
 	{
 		// If newer pieces already belong to the next world, rewind to the end of the player's
 		// world. Each unpassed block of the player's world is then subtracted, so those blocks are
@@ -206,7 +206,7 @@ public class GameManager : MonoBehaviour {
 		currentHeight = 0;
 		Direction = rotate;
 		worldIndex = currentPlayerWorldIndex;
-		timeCountPoperUp = 0;
+		timeCountPowerUp = 0;
 		GenerateObstacles();
 	}
 	
@@ -241,7 +241,7 @@ public class GameManager : MonoBehaviour {
 		currentHeight = 0;
 		Direction = rotate;
 		worldIndex = currentPlayerWorldIndex;
-		timeCountPoperUp = 0;
+		timeCountPowerUp = 0;
 		BlockInfo info = Worlds[worldIndex].ObstaclesJetPack[0].GetComponent<BlockInfo>();
 		// Example: time 10, jetpackSpeed 20 and a first jetpack block 50 long give 2 + 4 = 6
 		// jetpack blocks. Every block is assumed as long as ObstaclesJetPack[0].
@@ -415,10 +415,10 @@ public class GameManager : MonoBehaviour {
 		{
 			// Counts generated blocks, not seconds. The default of 20 places a power-up on every
 			// 20th block, start and end blocks included.
-			timeCountPoperUp ++;
-			if(timeCountPoperUp >= timeToGeneratePowerup)
+			timeCountPowerUp ++;
+			if(timeCountPowerUp >= timeToGeneratePowerup)
 			{
-				timeCountPoperUp = 0;
+				timeCountPowerUp = 0;
 				int index = UnityEngine.Random.Range(0,PowerUps.Length);
 				BlockInfo info = g.GetComponent<BlockInfo>();
 				// Direction already includes this block's turn, so subtracting it gives the

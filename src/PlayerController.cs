@@ -534,7 +534,7 @@ public class PlayerController : MonoBehaviour {
             targetTurn = trackTargetTurn;
             ResetLocalAnimatorPos(0);
             // The respawn point is one unit behind the checkpoint along the current heading.
-            GameManager.Instance.ReSpawWorld(trackPoint - (Quaternion.Euler(0, rotateY, 0) * Vector3.forward), rotateY);
+            GameManager.Instance.RespawnWorld(trackPoint - (Quaternion.Euler(0, rotateY, 0) * Vector3.forward), rotateY);
             PlayEffect("skillAttack2", this.transform.position, 1);
         } else {
             state = GameState.GameOver;
