@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour {
 			int instanceId = g.GetInstanceID();
 			if(worldsObstacles.ContainsKey(instanceId))
 			{
-				currentPlayerWorldIndex = (worldsObstacles[instanceId]);
+				currentPlayerWorldIndex = worldsObstacles[instanceId];
 				if(currentPlayerWorldIndex >= 0)
 				{
 					if(Worlds[currentPlayerWorldIndex].CurveTarget.magnitude < 1)
@@ -395,7 +395,7 @@ public class GameManager : MonoBehaviour {
 		if(!isJetpackMode && addSpace)
 		{
 			// One spacer goes before each random block, and two once GameUI.distance passes 1000.
-			int spaceCount = (GameUI.distance > 1000 ? 1 : 0) + 1;
+			int spaceCount = GameUI.distance > 1000 ? 2 : 1;
 			for(int i = 0;i<spaceCount ;i++)
 			{
 				// Spawned high up, then moved into place by SetObjectToWorld.
@@ -451,9 +451,9 @@ public class GameManager : MonoBehaviour {
 		g.transform.position = pos;
 		// Add throws on a duplicate ID, so each piece must be registered only once.
 		worldsObstacles.Add(g.GetInstanceID(),worldIndex);
-		Direction += (info.Direction);
+		Direction += info.Direction;
 		if(Mathf.Abs(Direction) > 360)
-			Direction = - Mathf.Sign(Direction)*360 + Direction;
+			Direction -= Mathf.Sign(Direction)*360;
 		// Read after the move, so the next block chains onto this one.
 		EndBlockPos = info.EndObject.transform.position;
 	}
