@@ -92,8 +92,7 @@ public class GameOverMenu: MonoBehaviour{
 	public static void AddGift(){
 		// The upper bound is exclusive for ints, so this yields 1 to 3: Coin, Surfboard or Piece,
 		// never None.
-		int i = UnityEngine.Random.Range (1, 4);
-		giftType = (GiftType)i;
+		giftType = (GiftType)UnityEngine.Random.Range (1, 4);
 	}
 
 	void SubmitScore(){
@@ -301,17 +300,17 @@ public class GameOverMenu: MonoBehaviour{
 		// unit to count.
 		toreachBestScore = Mathf.RoundToInt (PlayerPrefs.GetFloat("BEST_DISTANCE",0));
 		bestScoreMenu.text = toreachBestScore.ToString();
-		int b = toreachBestScore;
+		int best = toreachBestScore;
 		if(toreachBestScore < Mathf.RoundToInt(GameUI.distance)){
 			title.text = "Congratulations! You just hit a new record.";
-			b = Mathf.RoundToInt(GameUI.distance);
+			best = Mathf.RoundToInt(GameUI.distance);
 			// Saved before the celebration plays, so leaving the screen early still keeps the
 			// record.
-			PlayerPrefs.SetFloat("BEST_DISTANCE",(float)b);
+			PlayerPrefs.SetFloat("BEST_DISTANCE",best);
 			PlayerPrefs.Save();
 			result = true;
 			step = MenuStep.NewDistance;
-			bestScore.text = b.ToString();
+			bestScore.text = best.ToString();
 			prevBestScore.text = toreachBestScore.ToString();
 			foreach(GameObject go in BestScores){
 				go.SetActive (true);
