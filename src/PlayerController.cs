@@ -1093,7 +1093,7 @@ public class PlayerController : MonoBehaviour {
             // is committed. rotateY only changes here, so repeated frames inside the trigger
             // cannot turn twice.
             if(Vector3.Distance(controller.transform.position, turnPos.position) <= 0.8f){
-                //Change into the real f-- we are turning
+                //Close enough: the turn is made
                 isTurning = false;
                 isTurn = false;
      
