@@ -1,4 +1,4 @@
-// The rules that the jobs rest on, related cases grouped.
+// The rules under the game's parts: track laying, lanes, continues, a tutorial death, the game-over menu, audio and the bend.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

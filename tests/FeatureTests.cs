@@ -1,4 +1,4 @@
-// One short test a job, run through the game's own scripts as the start joins them.
+// Each part of the game played once, through its own scripts as the start joins them.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class FeatureTests
 {
     static PlayerController Player { get { return PlayerController.Instance; } }
 
